@@ -1,0 +1,9 @@
+namespace WelraTec.Graphics
+{
+    /// <summary>
+    /// Empty class with no members.
+    /// </summary>
+    class BoundBox
+    {
+    }
+}
