@@ -37,14 +37,16 @@ namespace WelraTec.Graphics
                     re = true;
                     break;
                 }
+                // A vertex on the line counts only for the edge that leaves it upwards, so a
+                // boundary passing through it counts once and a tip touching it twice or never.
                 if (workPoint1.Y == y && workPoint2.Y != y) //当前点水平,下个点不水平
                 {
-                    if (checkPoint.X < workPoint1.X)
+                    if (checkPoint.X < workPoint1.X && workPoint2.Y > y)
                         count++;
                 }
                 else if (workPoint1.Y != y && workPoint2.Y == y) //当前点不水平,下个点水平
                 {
-                    if (checkPoint.X < workPoint2.X)
+                    if (checkPoint.X < workPoint2.X && workPoint1.Y > y)
                         count++;
                 }
                 else if (workPoint1.Y == y && workPoint2.Y == y) //两个点都水平
@@ -53,8 +55,8 @@ namespace WelraTec.Graphics
                     if (checkPoint.X < Math.Max(workPoint1.X, workPoint2.X))
                         count += 2;
                 }
-                else
-                    continue;
+                else if (checkPoint.X < workPoint1.X + (y - workPoint1.Y) * (workPoint2.X - workPoint1.X) / (workPoint2.Y - workPoint1.Y))
+                    count++; //跨过水平线的边,交点在右侧
 
             }
             if (re)
@@ -86,9 +88,15 @@ namespace WelraTec.Graphics
         /// <returns>处于点处于两点之间的线段不等于线段上的直线</returns>
         public static bool InLine(XYZ first, XYZ second, XYZ checkPoint)
         {
-            // Always returns false, so the on-edge branch in InRegion is never taken.
-            bool re = false;
-            return re;
+            const double tolerance = 1e-9;
+            var dx = second.X - first.X;
+            var dy = second.Y - first.Y;
+            // On the line through both ends (cross product zero), and between them (dot product).
+            var cross = dx * (checkPoint.Y - first.Y) - dy * (checkPoint.X - first.X);
+            if (Math.Abs(cross) > tolerance * Math.Max(1, Math.Abs(dx) + Math.Abs(dy)))
+                return false;
+            var dot = (checkPoint.X - first.X) * dx + (checkPoint.Y - first.Y) * dy;
+            return dot >= -tolerance && dot <= dx * dx + dy * dy + tolerance;
         }
     }
 }

@@ -72,8 +72,7 @@ namespace WelraTec.Data.Heap
             return 2 * index + 2;
         }
         /// <summary>
-        /// Returns default(T) for an index past the end, and callers rely on this to detect a
-        /// missing right child.
+        /// Returns default(T) for an index past the end.
         /// </summary>
         public T GetItem(int index)
         {
@@ -125,7 +124,7 @@ namespace WelraTec.Data.Heap
         {
             T result = GetTopItem();
             // An empty heap returns default(T) and changes nothing.
-            if (result == null)
+            if (m_Items.Count == 0)
             {
                 return result;
             }
@@ -140,7 +139,7 @@ namespace WelraTec.Data.Heap
                 int rightChildIndex = RightChildIndex(currentIndex);
                 T leftChild = GetItem(leftChildIndex);
                 T rightChild = GetItem(rightChildIndex);
-                if (rightChild == null)
+                if (rightChildIndex >= m_Items.Count)
                 {
                     if (IsComeDown(lastItem, leftChild))
                     {
@@ -196,15 +195,18 @@ namespace WelraTec.Data.Heap
         }
 
         /// <summary>
-        /// Copies the list and heapifies from the last parent down to the root. Each node is
-        /// swapped only one level down, with no further sifting.
+        /// Copies the list and heapifies from the last parent down to the root, sifting each node
+        /// down until neither child must come up over it.
         /// </summary>
         public void Init(List<T> items)
         {
             //复制
             m_Items = new List<T>(items);
-            int currentIndex = ParentIndex(m_Items.Count - 1);
-            while (currentIndex >= 0)
+            int startIndex = ParentIndex(m_Items.Count - 1);
+            while (startIndex >= 0)
+            {
+            int currentIndex = startIndex;
+            while (LeftChildIndex(currentIndex) < m_Items.Count)
             {
                 T currentItem = m_Items[currentIndex];
                 int replaceIndex = currentIndex;
@@ -212,12 +214,12 @@ namespace WelraTec.Data.Heap
                 int rightChildIndex = RightChildIndex(currentIndex);
                 T leftChild = GetItem(leftChildIndex);
                 T rightChild = GetItem(rightChildIndex);
-                if (rightChild == null)
+                int correctIndex = -1;
+                if (rightChildIndex >= m_Items.Count)
                 {
                     if (IsComeDown(currentItem, leftChild))
                     {
-                        m_Items[replaceIndex] = leftChild;
-                        m_Items[leftChildIndex] = currentItem;
+                        correctIndex = leftChildIndex;
                     }
                     else
                     {
@@ -228,7 +230,6 @@ namespace WelraTec.Data.Heap
                 {
                     bool leftFormal = IsComeDown(currentItem, leftChild);
                     bool rightFormal = IsComeDown(currentItem, rightChild);
-                    int correctIndex = -1;
                     if (leftFormal && rightFormal)
                     {
                         if (IsComeDown(leftChild, rightChild))
@@ -237,7 +238,6 @@ namespace WelraTec.Data.Heap
                         }
                         else
                         {
-                            m_Items[replaceIndex] = leftChild;
                             correctIndex = leftChildIndex;
                         }
                     }
@@ -249,13 +249,16 @@ namespace WelraTec.Data.Heap
                     {
                         correctIndex = rightChildIndex;
                     }
-                    if (correctIndex > -1)
-                    {
-                        m_Items[replaceIndex] = GetItem(correctIndex);
-                        m_Items[correctIndex] = currentItem;
-                    }
                 }
-                currentIndex--;
+                if (correctIndex < 0)
+                {
+                    break;
+                }
+                m_Items[replaceIndex] = GetItem(correctIndex);
+                m_Items[correctIndex] = currentItem;
+                currentIndex = correctIndex;
+            }
+                startIndex--;
             }
         }
     }

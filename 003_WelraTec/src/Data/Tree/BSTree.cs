@@ -119,6 +119,11 @@ namespace WelraTec.Data.Tree
 					}
 					else
 					{
+						// A repeated key lands on the matching node, whose right subtree moves
+						// under the new node.
+						var right = parent.Right;
+						parent.Right = null;
+						node.Right = right;
 						parent.Right = node;
 					}
 				}
@@ -158,6 +163,9 @@ namespace WelraTec.Data.Tree
 			{
 				// 存在两个子节点
 				linkNode = (NODE)exist.Right.Min();
+				// affectParent is the successor's old parent, the lowest node whose subtree
+				// changed, or the successor itself when it is exist's right child.
+				affectParent = linkNode.Parent == exist ? linkNode : (NODE)linkNode.Parent ;
 				var rNode = linkNode.Right ;
 				linkNode.Right = null ;
 				if (linkNode.IsLeft)
@@ -171,9 +179,6 @@ namespace WelraTec.Data.Tree
 					linkNode.Parent.Right = rNode ;
 				}
 
-				// affectParent is the successor's old parent, the lowest node whose subtree
-				// changed.
-				affectParent = (NODE)  linkNode.Parent ;
 				var right = exist.Right ;
 				var left = exist.Left ;
 				// Children must be detached first because SetValue rejects a node that still has a
@@ -300,9 +305,7 @@ namespace WelraTec.Data.Tree
 		/// <returns>指定的节点</returns>
 		public NODE Rank(int index)
 		{
-			// Always returns null regardless of index.
-			return null ;
-
+			return index < 0 ? null : this.Skip(index).FirstOrDefault() ;
 		}
 
 		
@@ -313,7 +316,15 @@ namespace WelraTec.Data.Tree
 		/// <returns>返回指定的序列，-1代表失败</returns>
 		public int Select(KEY key)
 		{
-			// Always returns -1 regardless of key.
+			var index = 0 ;
+			foreach (var node in this)
+			{
+				if (Compare(key, node.Key) == 0)
+				{
+					return index ;
+				}
+				index++ ;
+			}
 			return -1 ;
 		}
 
@@ -324,36 +335,22 @@ namespace WelraTec.Data.Tree
 		/// <returns></returns>
 		public NODE Floor(KEY key)
 		{
-			// Only keys present in the tree give a result; an absent key returns null.
-			var exist = Find(key) ;
-
-			if (exist == null)
+			NODE result = null ;
+			var node = Root ;
+			while (node != null)
 			{
-				return null ;
-			}
-			else
-			{
-				if (exist.Left != null)
+				if (Compare(node.Key, key) <= 0)
 				{
-					//返回左侧节点的最大值
-					return (NODE)exist.Left.Max() ;
+					// node fits; a larger one can only be on its right
+					result = node ;
+					node = (NODE)node.Right ;
 				}
 				else
 				{
-					// 向上推找到父节点第一次绕左的情况
-					var node = exist;
-					// A root reached with no left turn leaves node as the root, and node.Parent is
-					// null, which is returned.
-					while (node != null && node.IsLeft)
-					{
-						node = (NODE)node.Parent;
-					}
-
-					// 返回父节点
-					return (NODE)node.Parent ;
+					node = (NODE)node.Left ;
 				}
 			}
-
+			return result ;
 		}
 
 		/// <summary>
@@ -363,33 +360,22 @@ namespace WelraTec.Data.Tree
 		/// <returns></returns>
 		public NODE Ceiling(KEY key)
 		{
-			var node1 = Find(key);
-
-			if (node1 == null)
+			NODE result = null ;
+			var node = Root ;
+			while (node != null)
 			{
-				return null;
-			}
-			else
-			{
-
-				if (node1.Right != null)
+				if (Compare(node.Key, key) >= 0)
 				{
-					//返回右侧节点的最小值
-					return (NODE)node1.Right.Min();
+					// node fits; a smaller one can only be on its left
+					result = node ;
+					node = (NODE)node.Left ;
 				}
 				else
 				{
-					// 向上推找到父节点第一次绕右的情况
-					var node = node1;
-					while (node != null && !node.IsLeft)
-					{
-						node = (NODE)node.Parent;
-					}
-
-					// 返回父节点
-					return (NODE)node.Parent;
+					node = (NODE)node.Right ;
 				}
 			}
+			return result ;
 		}
 
 		IEnumerator IEnumerable.GetEnumerator()

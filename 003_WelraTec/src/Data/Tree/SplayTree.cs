@@ -65,7 +65,12 @@ namespace WelraTec.Data.Tree
             {
                 return;
             }
-            node.Left = moveNode.Right;
+            // The three links are cut first: SetValue rejects a node that still has a Parent.
+            var inner = moveNode.Right;
+            moveNode.Right = null;
+            node.Left = null;
+            SetChild(parent as NODE, isLeft, null);
+            node.Left = inner;
             moveNode.Right = node;
             SetChild(parent as NODE, isLeft, moveNode as NODE);
         }
@@ -82,7 +87,12 @@ namespace WelraTec.Data.Tree
             {
                 return;
             }
-            node.Right = moveNode.Left;
+            // The three links are cut first: SetValue rejects a node that still has a Parent.
+            var inner = moveNode.Left;
+            moveNode.Left = null;
+            node.Right = null;
+            SetChild(parent as NODE, isLeft, null);
+            node.Right = inner;
             moveNode.Left = node;
             SetChild(parent as NODE, isLeft, moveNode as NODE);
         }
@@ -138,14 +148,14 @@ namespace WelraTec.Data.Tree
         }
 
         /// <summary>
-        /// Splays the found node or, on a miss, the last node visited, so later lookups near this
-        /// key are cheaper.
+        /// Splays the found node or, on a miss, the last node visited, up to the root, so later
+        /// lookups near this key are cheaper.
         /// </summary>
         protected override NODE Find(KEY key, out NODE hot)
         {
             var target = base.Find(key, out hot);
             var node = target ?? hot;
-            if (node != null)
+            while (node != null && node.Parent != null)
             {
                 SplayNode(node);
             }
@@ -164,18 +174,30 @@ namespace WelraTec.Data.Tree
                 w.Value = mergeFunc(w.Value, node.Value);
                 return false;
             }
-            // Find has already splayed hot, and the new node is placed above hot and takes one of
-            // hot's subtrees.
+            if (hot == null)
+            {
+                Root = node;
+                Size++;
+                return true;
+            }
+            // Find has already splayed hot to the root, and the new node is placed above hot and
+            // takes one of hot's subtrees, detached first.
             if (Compare(node.Key, hot.Key) < 0)
             {
+                var left = hot.Left;
+                hot.Left = null;
                 node.Right = hot;
-                node.Left = hot.Left;
+                node.Left = left;
             }
             else
             {
+                var right = hot.Right;
+                hot.Right = null;
                 node.Left = hot;
-                node.Right = hot.Right;
+                node.Right = right;
             }
+            Root = node;
+            Size++;
             return true;
         }
 
@@ -187,28 +209,31 @@ namespace WelraTec.Data.Tree
             {
                 return false;
             }
+            // target is the root now; its subtrees are detached before they are relinked.
             var remove = target.Right;
+            var left = target.Left;
+            target.Left = null;
+            target.Right = null;
             if (remove == null)
             {
-                Root = target.Left as NODE;
+                Root = left as NODE;
             }
             else
             {
                 // The smallest node of the right subtree replaces the removed target, which keeps
-                // the ordering intact.
+                // the ordering intact; its own right subtree takes its old place.
                 var current = remove.Min();
-                if (current.IsLeft)
+                if (current != remove)
                 {
-                    current.Parent.Left = null;
+                    var currentRight = current.Right;
+                    current.Right = null;
+                    current.Parent.Left = currentRight;
+                    current.Right = remove;
                 }
-                else
-                {
-                    current.Parent.Right = null;
-                }
-                current.Left = target.Left;
-                current.Right = remove;
+                current.Left = left;
                 Root = current as NODE;
             }
+            Size--;
             return true;
         }
 

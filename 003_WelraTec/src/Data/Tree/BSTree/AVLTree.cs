@@ -67,8 +67,12 @@ namespace WelraTec.Data.Tree.BSTree
             {
                 var leaveNode = SearchNoBalanceNodeFromCurrent(curr);
                 // The rebuild takes the grandchild reached through the taller child twice, which
-                // is the node v for the 3+4 rebuild.
-                ReBalance(GetHigherChildNode(GetHigherChildNode(leaveNode)));
+                // is the node v for the 3+4 rebuild; a removal may unbalance every ancestor, so
+                // the search goes on above each rebuilt subtree.
+                while (leaveNode != null)
+                {
+                    leaveNode = SearchNoBalanceNodeFromCurrent(ReBalance(GetHigherChildNode(GetHigherChildNode(leaveNode))));
+                }
             }
             return result;
         }
@@ -119,8 +123,9 @@ namespace WelraTec.Data.Tree.BSTree
             }
             int leftHeight = BSTreeNode<KEY, VALUE>.CalcHeight(inputNode.Left);
             int rightHeight = BSTreeNode<KEY, VALUE>.CalcHeight(inputNode.Right);
-            // On equal heights the right child is chosen.
-            return (leftHeight > rightHeight ? inputNode.Left : inputNode.Right) as NODE;
+            // On equal heights the child on the node's own side is chosen, so the rebuild is a
+            // single rotation.
+            return (leftHeight > rightHeight || (leftHeight == rightHeight && inputNode.IsLeft) ? inputNode.Left : inputNode.Right) as NODE;
         }
         /// <summary>
         /// 从当前位置向上寻找失衡的祖宗节点
@@ -213,6 +218,12 @@ namespace WelraTec.Data.Tree.BSTree
                     t1234.Insert(0, parent.Left as NODE);
                 }
             }
+            // The nodes are detached first: SetValue rejects a node that still has a Parent.
+            if (g.Parent != null)
+            {
+                if (g.IsLeft) g.Parent.Left = null; else g.Parent.Right = null;
+            }
+            a33323.ForEach(n => { n.Left = null; n.Right = null; });
             a33323[1].Left = a33323[0];
             a33323[1].Right = a33323[2];
             a33323[0].Left = t1234[0];
