@@ -148,7 +148,7 @@ namespace WelraTec.Wpf.Controls
                                 var dataGridRow = cell.GetParentType<DataGridRow>();
                                 if (dataGridRow != null)
                                 {
-                                    cell = dataGridRow.GetCell(CurrentCell.Column.DisplayIndex);
+                                    cell = dataGridRow.GetCell(dataGrid.Columns.IndexOf(CurrentCell.Column));
                                 }
                             }
                         }
@@ -163,7 +163,7 @@ namespace WelraTec.Wpf.Controls
                         dataGrid.SelectedCells.Clear();
                         for (int i = Math.Min(start, end); i < Math.Max(start, end) + 1; i++)
                         {
-                            var cellTemp = dataGrid.GetCell(i, CurrentCell.Column.DisplayIndex);
+                            var cellTemp = dataGrid.GetCell(i, dataGrid.Columns.IndexOf(CurrentCell.Column));
                             if (cellTemp != null)
                             {
                                 cellTemp.Focus();
@@ -228,7 +228,7 @@ namespace WelraTec.Wpf.Controls
                     // SelectedCells gives items and columns, not cells, so each container is
                     // looked up again; rows without a realized container are skipped.
                     var index = dataGrid.Items.IndexOf(item.Item);
-                    var cell = dataGrid.GetCell(index, item.Column.DisplayIndex);
+                    var cell = dataGrid.GetCell(index, dataGrid.Columns.IndexOf(item.Column));
                     if (cell != null)
                     {
                         cells.Add(cell);

@@ -9,8 +9,6 @@ namespace WelraTec.Wpf.Controls
         public static readonly DependencyProperty DescriptionProperty;
         static DescriptionDecorator()
         {
-            // DescriptionProperty is registered, but the Description CLR property below reads and
-            // writes Content.
             DescriptionProperty = DependencyProperty.Register(
                   "Description", typeof(object),
                   typeof(DescriptionDecorator),
@@ -41,8 +39,8 @@ namespace WelraTec.Wpf.Controls
 
         public object Description
         {
-            get { return GetValue(ContentProperty); }
-            set { SetValue(ContentProperty, value); }
+            get { return GetValue(DescriptionProperty); }
+            set { SetValue(DescriptionProperty, value); }
         }
     }
 }

@@ -1,5 +1,6 @@
 using WelraTec.Wpf.History;
 using System.Windows;
+using System.Windows.Controls;
 
 namespace WelraTec.Wpf.Controls
 {
@@ -19,11 +20,13 @@ namespace WelraTec.Wpf.Controls
         /// non-blank Uid. The property is not inherited, so setting it on a container does not mark
         /// its children.
         /// </summary>
+        [AttachedPropertyBrowsableForType(typeof(Control))]
         public static bool GetIsSave(DependencyObject obj)
         {
             return (bool)obj.GetValue(IsSaveProperty);
         }
 
+        [AttachedPropertyBrowsableForType(typeof(Control))]
         public static void SetIsSave(DependencyObject obj, bool value)
         {
             obj.SetValue(IsSaveProperty, value);
@@ -40,11 +43,13 @@ namespace WelraTec.Wpf.Controls
         /// An adapter set here wins over the registered providers for that control. It is cloned
         /// before use, so one instance can be shared from a style or resource.
         /// </summary>
+        [AttachedPropertyBrowsableForType(typeof(Control))]
         public static ElementValueProvider GetValueAdapter(DependencyObject obj)
         {
             return (ElementValueProvider)obj.GetValue(ValueAdapterProperty);
         }
 
+        [AttachedPropertyBrowsableForType(typeof(Control))]
         public static void SetValueAdapter(DependencyObject obj, ElementValueProvider value)
         {
             obj.SetValue(ValueAdapterProperty, value);

@@ -3,6 +3,21 @@ using System.Windows.Controls;
 namespace WelraTec.Wpf.Controls
 {
     /// <summary>
+    /// 指定文本输入触发的类型
+    /// </summary>
+    public enum InputTextForceType
+    { 
+        /// <summary>
+        /// 按照时间进行触发
+        /// </summary>
+        Time,
+        /// <summary>
+        /// 每次按下键，都会触发
+        /// </summary>
+        KeyDown
+    }
+
+    /// <summary>
     /// 文本输入控制接口
     /// </summary>
     public interface ITextInputControl

@@ -5,8 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Interactivity;
 using System.Windows.Threading;
-using WelraTec.Wpf.Action;
-using WelraTec.Extends;
 
 namespace WelraTec.Wpf.Selector
 {

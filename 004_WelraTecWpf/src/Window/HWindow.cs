@@ -8,7 +8,7 @@ using System.IO;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace WelraTec.Wpf.Window
+namespace WelraTec.Wpf.Windows
 {
     /// <summary>
     /// 基础窗体支持控件保存

@@ -28,7 +28,7 @@ namespace WelraTec.Wpf.Controls.CustomControl
             set { SetValue(CommandProperty, value); }
         }
 
-        public string ext
+        public string Text
         {
             get { return (string)GetValue(TextProperty); }
             set { SetValue(TextProperty, value); }
