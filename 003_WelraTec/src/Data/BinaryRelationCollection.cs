@@ -204,13 +204,13 @@ namespace WelraTec.Data
 		/// <param name="item"></param>
 		public void Update(BinaryRelationItem<KT , VT> item)
 		{
-			// With no Setting the item simply overwrites; with IsOverride it is stored first, so
-			// the UpdateAction below finds the new item and merges it with itself.
+			// With no Setting or with IsOverride the item simply overwrites; otherwise the
+			// UpdateAction merges it into the stored item.
 			if (Setting == null || Setting.IsOverride)
 			{
 				Add(item) ;
 			}
-			if (Setting != null && Setting.UpdateAction != null)
+			else if (Setting != null && Setting.UpdateAction != null)
 			{
 				Update(item , Setting.UpdateAction) ;
 			}

@@ -23,7 +23,7 @@ namespace WelraTec.Data
 		[System.Diagnostics.DebuggerStepThrough]
 		public static bool Save(T obj1, IDataStore dataStore, List<Type> refTypes)
 		{
-			// A null refTypes is tolerated here, but the Load overload dereferences it directly.
+			// A null refTypes is tolerated here and in Load.
 			DataContractJsonSerializer s = new DataContractJsonSerializer(typeof(T) , (refTypes??new List<Type>()).ToArray()) ;
 
 			//将T对象转化为json字符串。
@@ -58,7 +58,7 @@ namespace WelraTec.Data
         [System.Diagnostics.DebuggerStepThrough]
 		public static T Load(IDataStore dataStore, List<Type> refTypes)
 		{
-			List<Type> ts = refTypes ;
+			List<Type> ts = refTypes ?? new List<Type>() ;
 			// This mutates the caller's list by prepending T, so repeated calls with the same list
 			// keep adding T.
 			ts.Insert(0 , typeof(T)) ;

@@ -118,9 +118,12 @@ namespace WelraTec.Data
                 }
                 else
                 {
-                    // Only an item with no same-named neighbour gives its RefObject to Tag. In a
-                    // group, the objects move down to the next level.
-                    currentNode.Tag = pathParse.RefObject;
+                    // An item with no same-named neighbour goes on to its own next level; its
+                    // RefObject lands on the Tag of its last segment. In a group, the objects move
+                    // down to the next level too.
+                    pathParse.MoveNext();
+                    if (string.IsNullOrEmpty(pathParse.Current)) currentNode.Tag = pathParse.RefObject;
+                    else currentNode.AddChildren(Parse(new List<PathParse> { pathParse }));
                 }
                 idx++;
             }

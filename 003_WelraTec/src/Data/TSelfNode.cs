@@ -317,6 +317,7 @@ namespace WelraTec.Data
 
         protected override void SetItem(int index, T item)
         {
+            if (this[index] != null) this[index].Parent = default(T);
             base.SetItem(index, item);
             item.Parent = m_Parent;
         }

@@ -46,6 +46,7 @@ namespace WelraTec.Data
 
         protected override void SetItem(int index, TreeNavigationItem<T> item)
         {
+            if (this[index] != null) this[index].RootNavigation = null;
             base.SetItem(index, item);
 
 

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Xml.Serialization;
 using System.Xml.Schema;
 using System.Xml;
@@ -67,10 +68,9 @@ namespace WelraTec.Handle
             try
             {
                 Assembly assembly = Assembly.GetExecutingAssembly();
-                // Only the executing assembly is searched, so a parser type from another assembly
-                // comes back null; a type without a public parameterless constructor throws and is
-                // also left null.
-                parse = assembly.CreateInstance(typeName) as IParse<T, U>;
+                // Every loaded assembly is searched for the type; a type that is not loaded, or has
+                // no public parameterless constructor, leaves the parser null.
+                parse = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(typeName)).FirstOrDefault(t => t != null)?.Assembly.CreateInstance(typeName) as IParse<T, U>;
             }
             catch (Exception)
             {

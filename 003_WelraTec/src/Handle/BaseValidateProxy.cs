@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Reflection;
 using System.Xml.Serialization;
 using System.Xml.Schema;
@@ -68,9 +69,9 @@ namespace WelraTec.Handle
             try
             {
                 Assembly assembly = Assembly.GetExecutingAssembly(); //获取当前程序集
-                // Only the executing assembly is searched, and the type needs a public
-                // parameterless constructor; any failure leaves the validator null.
-                validate = assembly.CreateInstance(typeName) as IValidate<T>; //根据类型名称,创建类型实例
+                // Every loaded assembly is searched, and the type needs a public parameterless
+                // constructor; any failure leaves the validator null.
+                validate = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(typeName)).FirstOrDefault(t => t != null)?.Assembly.CreateInstance(typeName) as IValidate<T>; //根据类型名称,创建类型实例
             }
             catch (Exception)
             {

@@ -48,9 +48,8 @@ namespace WelraTec.SystemExtensions
                 }
             }
 
-            // The check counts every dot segment, so "." segments also need a matching base
-            // segment even though they remove nothing.
-            if (basePathList.Count < dot1Count)
+            // Only ".." segments remove a base segment, so only they need one to remove.
+            if (basePathList.Count < doubleDotCount)
             {
                 throw new Exception("基础路径与相对路径不匹配");
             }

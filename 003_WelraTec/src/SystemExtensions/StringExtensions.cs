@@ -31,9 +31,8 @@ namespace WelraTec.SystemExtensions
         {
             if (String.IsNullOrEmpty(str)) return false;
             string temp = str.ToUpper();
-            // The pattern is not anchored, so any text that contains TRUE or FALSE matches;
-            // Convert.ToBoolean then throws for text such as "untrue".
-            if (Regex.IsMatch(temp, "TRUE|FALSE"))
+            // Only the whole words TRUE or FALSE (any case, spaces around) convert.
+            if (Regex.IsMatch(temp, @"^\s*(TRUE|FALSE)\s*$"))
             {
                 return Convert.ToBoolean(str);
             }

@@ -106,13 +106,13 @@ namespace WelraTec.SystemExtensions
                 var typeArray = assembly.GetTypes();
                 foreach (var type in typeArray)
                 {
-                    for (var tmp = type.BaseType; tmp != null && tmp != typeof(object); tmp = tmp.BaseType)
+                    for (var tmp = type; tmp != null && tmp != typeof(object); tmp = tmp.BaseType)
                     {
-                        // This overload adds the ancestor whose direct base is baseType, not the
-                        // scanned type itself, so the same type can be added more than once.
+                        // A scanned type is added once when it or one of its ancestors has baseType
+                        // as direct base.
                         if (tmp.BaseType == baseType)
                         {
-                            types.Add(tmp);
+                            types.Add(type);
                             break;
                         }
                     }

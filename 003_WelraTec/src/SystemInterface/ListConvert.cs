@@ -67,9 +67,8 @@ namespace WelraTec.SystemInterface
         public override object ConvertTo(ITypeDescriptorContext context, System.Globalization.CultureInfo culture, object value, Type destinationType)
         {
             if (destinationType != typeof(string)) return "";
-            // GetGenericTypeDefinition throws for a value whose type is not generic, so a
-            // non-generic value does not reach the "" return here.
-            if ( value == null || value.GetType().GetGenericTypeDefinition() != typeof(List<>)) return "";
+            // Anything but a List<T> gives "".
+            if (!(value is List<T>)) return "";
             List<T> list = value as List<T>;
             if (list == null || list.Count == 0) return "";
 

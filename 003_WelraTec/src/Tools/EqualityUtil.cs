@@ -111,6 +111,11 @@ namespace WelraTec.Tools
             {
                 return obj1.Equals(obj2);
             }
+            if (obj1 is System.Collections.IEnumerable e1)
+            {
+                var l1 = e1.Cast<object>().ToList(); var l2 = ((System.Collections.IEnumerable)obj2).Cast<object>().ToList();
+                return l1.Count == l2.Count && l1.Zip(l2, (a, b) => a == null ? b == null : b != null && a.AdvancedEquals(b, setting, level + 1)).All(r => r);
+            }
 
             var ps = type.GetProperties(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
             foreach (var p in ps)

@@ -20,7 +20,7 @@ namespace WelraTec.Tools
             {
                 var nullableConverter = new NullableConverter(targetType);
                 var underlyType = nullableConverter.UnderlyingType;
-                return Convert.ChangeType(value, underlyType);
+                return value == null ? null : Convert.ChangeType(value, underlyType);
 
             }
             else if (value == null && targetType.IsGenericType)
