@@ -2,7 +2,7 @@ using System;
 
 using System.Windows;
 
-using QUAVADOR.DotNetUtils.Extend;
+using WelraTec.Tools;
 
 using QUAVADOR.RALVANO.Common;
 using QUAVADOR.RALVANO.WinView.Login;

@@ -5,7 +5,7 @@ using System.Linq;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Mechanical;
 using QUAVADOR.DotNetUtils;
-using QUAVADOR.DotNetUtils.Data;
+using WelraTec.Data;
 using QUAVADOR.DotNetUtils.Extend;
 using QUAVADOR.DotNetUtils.Logger;
 using QUAVADOR.RevitUtils;
@@ -34,25 +34,25 @@ namespace QUAVADOR.RALVANO.Calc
         
         public Document RevitDoc { get; set; }
 
-        [QUAVADOR.DotNetUtils.Data.Init]
+        [WelraTec.Data.Init]
         public ObservableCollection<MISpace> MSpaces { get; set; }
 
-        [QUAVADOR.DotNetUtils.Data.Init]
+        [WelraTec.Data.Init]
         public ObservableCollection<MEquipment> MEquipments { get; set; }
 
-        [QUAVADOR.DotNetUtils.Data.Init]
+        [WelraTec.Data.Init]
         public ObservableCollection<MEquipmentPart> MEquipmentParts { get; set; }
 
-        [QUAVADOR.DotNetUtils.Data.Init]
+        [WelraTec.Data.Init]
         public List<RltEquipInSpace> RltEquipInSpaces { get; set; }
 
-        [QUAVADOR.DotNetUtils.Data.Init]
+        [WelraTec.Data.Init]
         public ObservableCollection<MBeacon> MBeacons { get; set; }
 
-        [QUAVADOR.DotNetUtils.Data.Init]
+        [WelraTec.Data.Init]
         public List<RltBeaconinElementSp> RltBeaconinElementSps { get; set; }
 
-        [QUAVADOR.DotNetUtils.Data.Init]
+        [WelraTec.Data.Init]
         public List<MGraphRelationBase> UnGroupDatas { get; set; }
 
 

@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using QUAVADOR.RALVANOAssistData;
 using QUAVADOR.DotNetUtils.DB;
-using QUAVADOR.DotNetUtils.Data;
+using WelraTec.Data;
 using QUAVADOR.RALVANOAssistData.Model;
 using QUAVADOR.DotNetUtils;
 

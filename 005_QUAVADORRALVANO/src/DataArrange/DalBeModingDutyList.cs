@@ -7,7 +7,6 @@ using QUAVADOR.RALVANO.Model;
 using Autodesk.Revit.DB.Architecture;
 using QUAVADOR.RevitUtils.Extends;
 using System.Windows;
-using QUAVADOR.DotNetUtils.WPF.Windows.MessageDialog;
 using System.IO.Compression;
 using QUAVADOR.RevitUtils.Extends.GeometryUtilityExt;
 using QUAVADOR.RALVANO.Common;

@@ -1,5 +1,5 @@
 using QUAVADOR.DotNetUtils;
-using QUAVADOR.DotNetUtils.Data;
+using WelraTec.Data;
 
 using QUAVADOR.DotNetUtils.Others;
 using QUAVADOR.RALVANO.Common;

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using QUAVADOR.DotNetUtils;
 using QUAVADOR.DotNetUtils.Extend;
+using WelraTec.Tools;
 using QUAVADOR.DotNetUtils.Serializer;
 using QUAVADOR.DotNetUtils.Utilities;
 using QUAVADOR.RALVANO.Common;

@@ -8,7 +8,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Threading;
 using QUAVADOR.DotNetUtils.Logger;
-using QUAVADOR.DotNetUtils.WPF;
+using static WelraTec.Wpf.FrameworkElementExtend;
 using QUAVADOR.RALVANO.Common;
 using QUAVADOR.RALVANO.DataArrange;
 using QUAVADOR.RALVANO.Model;
@@ -267,7 +267,7 @@ namespace QUAVADOR.RALVANO.Login
 
         private void TreeViewItem_PreviewMouseRightButtonDown(object sender, MouseButtonEventArgs e)
         {
-            if ((e.OriginalSource as DependencyObject).VisualUpwardSearch<TreeViewItem>() is TreeViewItem item)
+            if ((e.OriginalSource as System.Windows.Media.Visual)?.GetParrentTypeSelf<TreeViewItem>() is TreeViewItem item)
             {
                 // A right-click does not select a TreeViewItem by default. Focusing it selects it,
                 // so the menu acts on the clicked node. The menu is rebuilt on every click and

@@ -7,6 +7,7 @@ using QUAVADOR.DotNetUtils;
 using QUAVADOR.RALVANO.WinView.ModeInfoMaintenance;
 using QUAVADOR.DotNetUtils.WPF;
 using QUAVADOR.DotNetUtils.Others;
+using Logger = QUAVADOR.DotNetUtils.Logger;
 using QUAVADOR.RALVANO.JsonConvert;
 using QUAVADOR.RevitUtils.Extends;
 using Autodesk.Revit.DB;

@@ -1,4 +1,5 @@
 using QUAVADOR.DotNetUtils;
+using Logger = QUAVADOR.DotNetUtils.Logger;
 using QUAVADOR.RALVANO.RequestData;
 
 namespace QUAVADOR.RALVANO.Model

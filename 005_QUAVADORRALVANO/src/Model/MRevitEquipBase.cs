@@ -14,6 +14,7 @@ using QUAVADOR.RALVANO.RequestData;
 using Component = WPG.Data.Component;
 using QUAVADOR.DotNetUtils.Extend;
 using QUAVADOR.DotNetUtils;
+using Logger = QUAVADOR.DotNetUtils.Logger;
 using System.ComponentModel.Design;
 using QUAVADOR.RALVANO.Tools;
 using WPG.Data;

@@ -16,7 +16,6 @@ using QUAVADOR.RALVANO.Common;
 using System.Windows.Controls.Primitives;
 using PELTAVAN.Revit.Extends;
 using QUAVADOR.RALVANO.Tools;
-using QUAVADOR.DotNetUtils.QUAVADORWebAPI;
 using QUAVADOR.RALVANO.DataArrange;
 
 namespace QUAVADOR.RALVANO.Model

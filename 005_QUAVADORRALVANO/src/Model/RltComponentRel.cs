@@ -1,4 +1,3 @@
-using QUAVADOR.DotNetUtils.QUAVADORWebAPI;
 
 namespace QUAVADOR.RALVANO.Model
 {

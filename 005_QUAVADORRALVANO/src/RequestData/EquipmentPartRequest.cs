@@ -3,7 +3,6 @@ using QUAVADOR.DotNetUtils.Http;
 using QUAVADOR.RALVANO.Common;
 using QUAVADOR.RALVANO.Common.Manage;
 using Newtonsoft.Json.Linq;
-using QUAVADOR.DotNetUtils.DataStructure;
 using QUAVADOR.DotNetUtils;
 using QUAVADOR.RALVANO.ViewModel;
 using QUAVADOR.Models;

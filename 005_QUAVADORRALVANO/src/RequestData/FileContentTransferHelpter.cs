@@ -9,6 +9,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using QUAVADOR.DotNetUtils.Encrypt;
 using QUAVADOR.DotNetUtils.Extend;
+using WelraTec.Tools;
 using QUAVADOR.DotNetUtils.FileOperate;
 using QUAVADOR.DotNetUtils.Http;
 using QUAVADOR.DotNetUtils.Logger;

@@ -1,4 +1,3 @@
-using QUAVADOR.DotNetUtils.FileSynchronize;
 using QUAVADOR.RALVANO.Common;
 using QUAVADOR.RALVANO.Model;
 using QUAVADOR.RALVANO.FileStream;

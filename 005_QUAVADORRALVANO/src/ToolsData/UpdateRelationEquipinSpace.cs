@@ -5,6 +5,7 @@ using Autodesk.Revit.DB.Mechanical;
 using Newtonsoft.Json.Linq;
 using QUAVADOR.DotNetUtils;
 using QUAVADOR.DotNetUtils.Others;
+using Logger = QUAVADOR.DotNetUtils.Logger;
 using QUAVADOR.RALVANO.Common;
 using QUAVADOR.RALVANO.Model;
 using QUAVADOR.RALVANO.RequestData;

@@ -19,7 +19,6 @@ using Autodesk.Revit.UI;
 using QUAVADOR.DotNetUtils;
 using QUAVADOR.DotNetUtils.Data;
 using QUAVADOR.DotNetUtils.Utilities;
-using QUAVADOR.DotNetUtils.Win32;
 using QUAVADOR.RALVANO.DataArrange;
 using QUAVADOR.RALVANO.PersonalAccount;
 using QUAVADOR.RALVANO.RequestData;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using QUAVADOR.DotNetUtils.Extend;
+using static WelraTec.SystemExtensions.EnumExtensions;
 using QUAVADOR.RALVANO.DataArrange;
 using QUAVADOR.RALVANO.Model;
 using QUAVADOR.RALVANO.Model.Enum;
@@ -335,7 +336,7 @@ namespace QUAVADOR.RALVANO.ToolsData.DataCheck
                     r.AddCell(j++, item.DutyId, st);
                     r.AddCell(j++, item.DutyName, st);
                     // The type column shows the enum's description text rather than its name.
-                    r.AddCell(j++, item.Type.GetDescription(), st);
+                    r.AddCell(j++, item.Type.GetDisplay(), st);
                     r.AddCell(j++, item.BIMID, st);
                     string rs = item.IsRight ? "通过" : "不通过";
                     r.AddCell(j++, rs, st);

@@ -1,4 +1,5 @@
 using QUAVADOR.DotNetUtils.Extend;
+using static WelraTec.SystemExtensions.EnumExtensions;
 using QUAVADOR.RALVANO.Model;
 using QUAVADOR.RALVANO.ToolsData.CheckBase;
 using QUAVADOR.RALVANO.ToolsData.ModeCheck;
@@ -50,7 +51,7 @@ namespace QUAVADOR.RALVANO.ToolsData.DataCheck
             // Default file on the desktop, e.g. project "A" and check description "B" give
             // "AB检查结果.xlsx".
             SavePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory),
-            string.Format("{0}{1}检查结果.xlsx", ProjectCur,this.m_CheckType.GetDescription()));
+            string.Format("{0}{1}检查结果.xlsx", ProjectCur,this.m_CheckType.GetDisplay()));
             OFImage = Common.CommonTool.GetBtnImagePath(SavePath);
 
         }

@@ -4,6 +4,7 @@ using System.Linq;
 using Autodesk.Revit.DB;
 using QUAVADOR.DotNetUtils;
 using QUAVADOR.DotNetUtils.Extend;
+using static WelraTec.SystemExtensions.EnumExtensions;
 using QUAVADOR.DotNetUtils.Others;
 using QUAVADOR.RALVANO.ToolsData.CheckBase;
 using QUAVADOR.RALVANO.Tools;
@@ -231,7 +232,7 @@ namespace QUAVADOR.RALVANO.ToolsData.ModeCheck
                     rRow.AddCell(1, r.RFileName, style);
                     rRow.AddCell(2, r.RPath, style);
                     rRow.AddCell(3, result.FamilyName, style);
-                    rRow.AddCell(4, result.Type.GetDescription(), style);
+                    rRow.AddCell(4, result.Type.GetDisplay(), style);
                     rRow.AddCell(5, result.Id, style);
                     //检查结果
                     var tRightString = result.IsRight ? "通过" : "不通过";

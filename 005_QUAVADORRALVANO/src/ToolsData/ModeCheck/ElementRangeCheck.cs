@@ -2,6 +2,7 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Mechanical;
 using QUAVADOR.DotNetUtils;
 using QUAVADOR.DotNetUtils.Extend;
+using static WelraTec.SystemExtensions.EnumExtensions;
 using QUAVADOR.DotNetUtils.Others;
 using QUAVADOR.RALVANO.Tools;
 using QUAVADOR.RALVANO.ToolsData.CheckBase;
@@ -289,7 +290,7 @@ namespace QUAVADOR.RALVANO.ToolsData.ModeCheck
                     row.AddCell(1, bbb.RFileName, style);
                     row.AddCell(2, bbb.RPath, style);
                     row.AddCell(3, item.FamilyName, style);
-                    row.AddCell(4, item.RType.GetDescription(), style);
+                    row.AddCell(4, item.RType.GetDisplay(), style);
                     row.AddCell(5, item.Id, style);
                     var tmpStr = item.IsRight ? "通过" : "不通过";
                     row.AddCell(6, tmpStr, style);

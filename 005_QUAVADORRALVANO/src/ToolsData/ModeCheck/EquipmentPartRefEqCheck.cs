@@ -8,7 +8,6 @@ using System;
 using System.Linq;
 using System.Security.AccessControl;
 using Autodesk.Revit.DB;
-using QUAVADOR.DotNetUtils.Operate;
 using NPOI.SS.UserModel;
 using QUAVADOR.RALVANO.DataArrange;
 using QUAVADOR.RALVANO.Tools;

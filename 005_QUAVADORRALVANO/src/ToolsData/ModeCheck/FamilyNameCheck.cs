@@ -1,6 +1,7 @@
 using ArxOne.MrAdvice.Annotation;
 using Autodesk.Revit.DB;
 using QUAVADOR.DotNetUtils.Extend;
+using static WelraTec.SystemExtensions.EnumExtensions;
 using QUAVADOR.DotNetUtils.Others;
 using QUAVADOR.RALVANO.Tools;
 using QUAVADOR.RALVANO.ToolsData.CheckBase;
@@ -164,7 +165,7 @@ namespace QUAVADOR.RALVANO.ToolsData.ModeCheck
 
                     int ds = 0;
                     newRow.AddCell(ds++, result.FamilyName, npss);
-                    newRow.AddCell(ds++, result.Type.GetDescription(), npss);
+                    newRow.AddCell(ds++, result.Type.GetDisplay(), npss);
                     var ispassstr = result.IsRight ? "通过" : "不通过";
                     newRow.AddCell(ds++, ispassstr, npss);
                     newRow.AddCell(ds++, result.RMessage, npss);

@@ -5,7 +5,6 @@ using QUAVADOR.RALVANO.ToolsData.CheckBase;
 using QUAVADOR.RevitUtils.Base;
 using Newtonsoft.Json;
 using System;
-using QUAVADOR.DotNetUtils.Operate;
 using NPOI.SS.UserModel;
 using QUAVADOR.RevitUtils.Extends;
 using ArxOne.MrAdvice.Advice;

@@ -9,7 +9,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Security.AccessControl;
 using Autodesk.Revit.DB;
-using QUAVADOR.DotNetUtils.Operate;
 using NPOI.SS.UserModel;
 using QUAVADOR.RALVANO.DataArrange;
 using QUAVADOR.RALVANO.Tools;

@@ -9,7 +9,6 @@ using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using QUAVADOR.DotNetUtils.Operate;
 using NPOI.SS.UserModel;
 using ArxOne.MrAdvice.Advice;
 

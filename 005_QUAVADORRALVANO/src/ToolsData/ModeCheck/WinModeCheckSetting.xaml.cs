@@ -1,4 +1,5 @@
 using QUAVADOR.DotNetUtils.Extend;
+using static WelraTec.SystemExtensions.EnumExtensions;
 using QUAVADOR.RALVANO.Common;
 using QUAVADOR.RALVANO.DataArrange;
 using QUAVADOR.RALVANO.Model;
@@ -57,7 +58,7 @@ namespace QUAVADOR.RALVANO.ToolsData.ModeCheck
             if (ProjectList.FirstOrDefault() != null) SetTreeItemState(ProjectList.FirstOrDefault(), true);
 
             //保存路径初始化
-            SavePath = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory), $"{RALVANOControl.ProjectCur}{m_CheckType.GetDescription()}检查结果.xlsx");
+            SavePath = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory), $"{RALVANOControl.ProjectCur}{m_CheckType.GetDisplay()}检查结果.xlsx");
 
             //输出文件图片初始化
             OFImage = CommonTool.GetBtnImagePath(SavePath);

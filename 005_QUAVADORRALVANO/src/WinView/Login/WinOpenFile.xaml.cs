@@ -5,7 +5,7 @@ using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using QUAVADOR.DotNetUtils.WPF;
+using static WelraTec.Wpf.FrameworkElementExtend;
 using QUAVADOR.RevitUtils.Windows;
 using MessageBox = System.Windows.MessageBox;
 using UserControl = System.Windows.Controls.UserControl;
@@ -86,7 +86,7 @@ namespace QUAVADOR.RALVANO.WinView.Login
         private void TreeViewItem_PreviewMouseRightButtonDown(object sender, MouseButtonEventArgs e)
         {
             // 找到触发了事件的 TreeViewItem 
-            TreeViewItem treeViewItem = (VisualTreeExtend.VisualUpwardSearch<TreeViewItem>(e.OriginalSource as DependencyObject)) as TreeViewItem;
+            TreeViewItem treeViewItem = (e.OriginalSource as System.Windows.Media.Visual)?.GetParrentTypeSelf<TreeViewItem>();
             if(treeViewItem!=null)
             {
                 // 设置为选中状态

@@ -1,6 +1,5 @@
 using Newtonsoft.Json.Linq;
 using QUAVADOR.DotNetUtils;
-using QUAVADOR.DotNetUtils.Displays;
 using QUAVADOR.DotNetUtils.Extend;
 using QUAVADOR.DotNetUtils.Others;
 using QUAVADOR.RALVANO.Common;

@@ -9,7 +9,8 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Media;
 using QUAVADOR.DotNetUtils.Others;
-using QUAVADOR.DotNetUtils.WPF.Extend;
+using static WelraTec.Wpf.FrameworkElementExtend;
+using static WelraTec.Wpf.DependencyObjectExtensions;
 using QUAVADOR.RALVANO.DataArrange;
 using QUAVADOR.RevitUtils.Windows;
 
@@ -100,7 +101,7 @@ namespace QUAVADOR.RALVANO.WinView.ModeInfoMaintenance
                 {
                     item.IsChecked = chk.IsChecked == true;
                 }
-                var expander=chk.ParentOfType<Expander>();
+                var expander=chk.GetParentType<Expander>();
                 if (expander != null)
                 {
                     // Checking a group also expands it and unchecking collapses it, so the result
@@ -122,7 +123,7 @@ namespace QUAVADOR.RALVANO.WinView.ModeInfoMaintenance
             var chk = sender as CheckBox;
             if (chk != null)
             {
-                var expander=chk.ParentOfType<Expander>();
+                var expander=chk.GetParentType<Expander>();
                 if (expander != null)
                 {
                     var group=expander.DataContext as CollectionViewGroup;
@@ -133,7 +134,7 @@ namespace QUAVADOR.RALVANO.WinView.ModeInfoMaintenance
                         var header = expander.Header as DockPanel;
                         // The first CheckBox in the header DockPanel is taken to be the group box
                         // declared in the template.
-                        var list = header.ChildrenOfType<CheckBox>();
+                        var list = header.GetSpecifyTypeChildren<CheckBox>();
                         var first = list.FirstOrDefault();
                         // Never null, so the header box shows only checked or unchecked, never the
                         // indeterminate state.

@@ -2,9 +2,6 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using QUAVADOR.DotNetUtils.NetGDI;
-using QUAVADOR.DotNetUtils.NetSys;
-using QUAVADOR.DotNetUtils.RGB;
 using QUAVADOR.RALVANO.Enum;
 using QUAVADOR.RALVANO.Model.MBTool.DataStorage;
 using QUAVADOR.RALVANO.Model.MBTool.EnumerationDefinition;
@@ -20,7 +17,6 @@ using QUAVADOR.RevitUtils.Utils.Revit.Element_Sector;
 using QUAVADOR.RevitUtils.Windows;
 using System.Windows;
 using System.Windows.Controls;
-using static QUAVADOR.DotNetUtils.NetGDI.WinImages;
 
 namespace QUAVADOR.RALVANO.WinView.PositionBeaconModeling
 {

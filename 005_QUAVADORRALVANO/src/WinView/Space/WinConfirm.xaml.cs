@@ -8,7 +8,6 @@ using RevitUtils=QUAVADOR.RevitUtils.Utils;
 using QUAVADOR.DotNetUtils.Extend;
 using QUAVADOR.RevitUtils.Windows;
 using Autodesk.Revit.DB.Mechanical;
-using QUAVADOR.DotNetUtils.Extend.RevitExt;
 using Autodesk.Revit.Exceptions;
 using Autodesk.Revit.UI.Selection;
 
