@@ -4,7 +4,6 @@ using QUAVADOR.RALVANO.Model;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using QUAVADOR.Models.Models;
 using Autodesk.Revit.DB;
 using QUAVADOR.DotNetUtils.Extend;
 

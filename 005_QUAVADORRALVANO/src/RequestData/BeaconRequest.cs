@@ -7,8 +7,6 @@ using QUAVADOR.RALVANO.Common;
 using QUAVADOR.RALVANO.Common.Manage;
 using QUAVADOR.RALVANO.Model.Manage;
 using QUAVADOR.Models;
-using QUAVADOR.Models.Converts.RALVANO;
-using QUAVADOR.Models.Converts;
 
 namespace QUAVADOR.RALVANO.RequestData
 {

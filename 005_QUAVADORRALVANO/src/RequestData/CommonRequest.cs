@@ -12,8 +12,6 @@ using QUAVADOR.DotNetUtils.Extend;
 using QUAVADOR.RALVANO.Common.Manage;
 using QUAVADOR.RALVANO.Model.Manage;
 using QUAVADOR.Models;
-using QUAVADOR.Models.Converts.RALVANO;
-using QUAVADOR.Models.Converts;
 
 namespace QUAVADOR.RALVANO.RequestData
 {

@@ -6,8 +6,6 @@ using Newtonsoft.Json.Linq;
 using QUAVADOR.DotNetUtils;
 using QUAVADOR.RALVANO.ViewModel;
 using QUAVADOR.Models;
-using QUAVADOR.Models.Converts.RALVANO;
-using QUAVADOR.Models.Converts;
 
 namespace QUAVADOR.RALVANO.RequestData
 {

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Data;
 using System.Linq;
 using System.Xml.Linq;
 using Microsoft.Data.Sqlite;
@@ -21,6 +23,42 @@ namespace QUAVADOR.DotNetUtils.DB
             var connection = new SqliteConnection(ConnectionString);
             connection.Open();
             return connection;
+        }
+
+        /// <summary>
+        /// Runs a statement whose values are given as parameters (@name -> value); returns the rows
+        /// changed.
+        /// </summary>
+        public static int ExecuteNonQuery(string sql, IDictionary<string, object> parameters = null)
+        {
+            using (var connection = OpenConnection())
+            using (var command = CreateCommand(connection, sql, parameters))
+            {
+                return command.ExecuteNonQuery();
+            }
+        }
+
+        /// <summary>
+        /// Runs a query whose values are given as parameters and returns its rows.
+        /// </summary>
+        public static DataTable ExecuteDataTable(string sql, IDictionary<string, object> parameters = null)
+        {
+            using (var connection = OpenConnection())
+            using (var command = CreateCommand(connection, sql, parameters))
+            using (var reader = command.ExecuteReader())
+            {
+                var table = new DataTable();
+                table.Load(reader);
+                return table;
+            }
+        }
+
+        static SqliteCommand CreateCommand(SqliteConnection connection, string sql, IDictionary<string, object> parameters)
+        {
+            var command = new SqliteCommand(sql, connection);
+            foreach (var parameter in parameters ?? new Dictionary<string, object>())
+                command.Parameters.AddWithValue(parameter.Key, parameter.Value ?? System.DBNull.Value);
+            return command;
         }
     }
 

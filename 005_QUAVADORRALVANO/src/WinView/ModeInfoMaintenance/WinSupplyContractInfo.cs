@@ -8,8 +8,6 @@ using QUAVADOR.RALVANO.Model;
 using QUAVADOR.RALVANO.MSgform;
 using QUAVADOR.RALVANO.MSgform.SelectMSgform;
 using QUAVADOR.RALVANO.RequestData;
-using QUAVADOR.RALVANOAssistData.DataAccess;
-using QUAVADOR.RALVANOAssistData.DataAccess.DAL;
 using QUAVADOR.RevitUtils;
 using PELTAVAN.Menu;
 using System;
