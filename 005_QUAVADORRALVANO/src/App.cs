@@ -6,7 +6,6 @@ using WelraTec.Tools;
 
 using QUAVADOR.RALVANO.Common;
 using QUAVADOR.RALVANO.WinView.Login;
-using QUAVADOR.RALVANO.ExtendMode.Export;
 using System.IO;
 
 namespace QUAVADOR.RALVANO

@@ -11,13 +11,10 @@ using QUAVADOR.RALVANO.WinView.Login;
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.DB;
-using QUAVADOR.RALVANO.Operation;
 using System.Windows;
 using System.Windows.Controls;
 
-using ModeType = QUAVADOR.RALVANO.Common.RALVANOConst.Enum_ScanMode;
 
-using QUAVADOR.RALVANO.UC;
 using Newtonsoft.Json;
 using Autodesk.Revit.DB.Architecture;
 using System.Windows.Threading;

@@ -11,7 +11,6 @@ using System.Windows;
 using Autodesk.Revit.DB.Plumbing;
 using QUAVADOR.RALVANO.RevitExport;
 using QUAVADOR.RALVANO.DataArrange;
-using QUAVADOR.RALVANO.EntityBuildInternal;
 using QUAVADOR.RALVANO.Calc;
 using QUAVADOR.DotNetUtils.Extend;
 using QUAVADOR.RALVANO.WinView.Upload;

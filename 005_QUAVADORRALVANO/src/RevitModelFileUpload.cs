@@ -13,7 +13,6 @@ using QUAVADOR.RevitUtils;
 using Autodesk.Revit.DB.Mechanical;
 using Newtonsoft.Json.Linq;
 using System;
-using QUAVADOR.RALVANO.WinView.ProgramSetting;
 using System.Windows;
 
 namespace QUAVADOR.RALVANO

@@ -15,13 +15,9 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Collections.Generic;
 using QUAVADOR.RevitUtils.Extends;
-using QUAVADOR.RALVANO.FileStream.DataOperate;
-using QUAVADOR.RALVANO.WinView.CommunicateView;
 using QUAVADOR.RevitUtils.WPFUtils;
 using QUAVADOR.DotNetUtils;
-using QUAVADOR.RALVANO.FileStream.Db;
 using QUAVADOR.RevitUtils.RevitIfcExtends;
-using PELTAVAN.Revit.SweepIntersect;
 using Logger = QUAVADOR.DotNetUtils.Logger;
 
 namespace QUAVADOR.RALVANO.DataArrange

@@ -3,7 +3,6 @@ using QUAVADOR.DotNetUtils.Extend;
 using QUAVADOR.RALVANO.Common;
 using QUAVADOR.RALVANO.JsonConvert;
 using QUAVADOR.RALVANO.Model;
-using QUAVADOR.RALVANO.MrvMessage;
 using QUAVADOR.RALVANO.RequestData;
 using QUAVADOR.RALVANO.Tools;
 using QUAVADOR.Models;

@@ -6,7 +6,6 @@ using QUAVADOR.DotNetUtils.Serializer;
 using QUAVADOR.RALVANO.Common;
 using ArxOne.MrAdvice.Advice;
 using ArxOne.MrAdvice;
-using ArxOne.MrAdvice.Annotation;
 
 
 namespace QUAVADOR.RALVANO.DataArrange

@@ -1,5 +1,4 @@
 using QUAVADOR.RALVANO.FileStream;
-using QUAVADOR.RALVANO.FileStream.DataOperate;
 using QUAVADOR.RALVANO.JsonConvert;
 using QUAVADOR.RALVANO.WinView.CommonView;
 using System.Windows;

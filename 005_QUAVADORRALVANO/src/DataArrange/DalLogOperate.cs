@@ -2,7 +2,6 @@ using QUAVADOR.DotNetUtils;
 using QUAVADOR.DotNetUtils.Logger;
 using QUAVADOR.RALVANO.Common;
 using QUAVADOR.RALVANO.Model;
-using QUAVADOR.RALVANO.WinView.api;
 using System;
 using System.Collections.Generic;
 using System.Linq;

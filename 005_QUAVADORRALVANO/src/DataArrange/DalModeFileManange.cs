@@ -4,7 +4,6 @@ using QUAVADOR.RALVANO.JsonConvert;
 using QUAVADOR.RALVANO.Model;
 using QUAVADOR.RALVANO.Tools;
 using QUAVADOR.RALVANO.WinView.Login;
-using PELTAVAN.Revit.Cloud.DbModel;
 using QUAVADOR.DotNetUtils;
 using QUAVADOR.DotNetUtils.Extend;
 using QUAVADOR.RevitUtils.MEP;

@@ -1,4 +1,3 @@
-using PELTAVAN.Revit.Cloud.DbModel;
 using QUAVADOR.DotNetUtils.Extend;
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,5 @@
-using QUAVADOR.RALVANO.ATNLogin.WinView;
 using QUAVADOR.RALVANO.Common;
 using QUAVADOR.RALVANO.DataArrange;
-using QUAVADOR.RALVANO.Document;
 using QUAVADOR.RALVANO.JsonConvert;
 using QUAVADOR.RALVANO.RequestData;
 using QUAVADOR.RALVANO.Tools;

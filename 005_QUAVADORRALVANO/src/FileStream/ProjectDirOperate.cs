@@ -7,7 +7,6 @@ using WelraTec.Tools;
 using QUAVADOR.DotNetUtils.Serializer;
 using QUAVADOR.DotNetUtils.Utilities;
 using QUAVADOR.RALVANO.Common;
-using QUAVADOR.RALVANO.Document.ViewModel;
 using QUAVADOR.RALVANO.JsonConvert;
 using QUAVADOR.RALVANO.Model;
 

@@ -9,15 +9,10 @@ using WPG.Common;
 using WPG.Model.Collection;
 using WPG.UI.Tree;
 using QUAVADOR.RALVANO.Common;
-using QUAVADOR.RALVANO.Gplot.Model;
-using QUAVADOR.RALVANO.Gplot.WinView;
-using QUAVADOR.RALVANO.Gplot.WinView.ViewModel;
 using QUAVADOR.RALVANO.Model;
-using QUAVADOR.RALVANO.PersonalAccount;
 using System.Windows;
 using QUAVADOR.DotNetUtils;
 using QUAVADOR.DotNetUtils.Others;
-using QUAVADOR.RALVANO.Document;
 using QUAVADOR.RALVANO.WinView;
 
 namespace QUAVADOR.RALVANO.Gplot

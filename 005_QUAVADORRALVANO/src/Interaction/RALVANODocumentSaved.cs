@@ -9,7 +9,6 @@ using QUAVADOR.RALVANO.FileStream;
 using QUAVADOR.RevitUtils.ExtendInterface;
 using QUAVADOR.RevitUtils.Ribbon;
 using QUAVADOR.RevitUtils.Version;
-using QUAVADOR.PELTAVANRevit.ElementFilter;
 using Newtonsoft.Json;
 using Autodesk.Revit.UI;
 using QUAVADOR.DotNetUtils.Logger;

@@ -3,7 +3,6 @@ using WPG.Data;
 using WPG.Model.Collection;
 using WPG.Utility;
 using QUAVADOR.RALVANO.DataArrange;
-using QUAVADOR.RALVANO.Interface;
 using QUAVADOR.RALVANO.Model;
 using QUAVADOR.RALVANO.RequestData;
 using QUAVADOR.RALVANO.Tools;

@@ -3,7 +3,6 @@ using QUAVADOR.DotNetUtils.Extend;
 using QUAVADOR.RALVANO.Common;
 using QUAVADOR.RALVANO.DataArrange;
 using QUAVADOR.RALVANO.Model;
-using QUAVADOR.RALVANO.Model.CommonPRJ;
 using QUAVADOR.RALVANO.RequestData;
 using QUAVADOR.RALVANO.Tools;
 using QUAVADOR.RevitUtils.Sync;

@@ -10,11 +10,9 @@ using QUAVADOR.RALVANO.RevitReference;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using QUAVADOR.RALVANO.WinView;
-using QUAVADOR.RALVANO.ViewModel;
 using QUAVADOR.RevitUtils.Windows;
 using QUAVADOR.RALVANO.Common;
 using System.Windows.Controls.Primitives;
-using PELTAVAN.Revit.Extends;
 using QUAVADOR.RALVANO.Tools;
 using QUAVADOR.RALVANO.DataArrange;
 

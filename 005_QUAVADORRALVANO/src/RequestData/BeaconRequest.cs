@@ -4,8 +4,6 @@ using QUAVADOR.RALVANO.DataArrange;
 using Newtonsoft.Json.Linq;
 using QUAVADOR.RALVANO.RequestData;
 using QUAVADOR.RALVANO.Common;
-using QUAVADOR.RALVANO.Common.Manage;
-using QUAVADOR.RALVANO.Model.Manage;
 using QUAVADOR.Models;
 
 namespace QUAVADOR.RALVANO.RequestData

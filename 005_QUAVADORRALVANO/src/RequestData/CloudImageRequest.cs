@@ -1,5 +1,3 @@
-using Revit.SDK.Samples.HOOPSConverter.CS;
-using QUAVADOR.Launcher;
 using QUAVADOR.RALVANO.Common;
 using System;
 using System.IO;

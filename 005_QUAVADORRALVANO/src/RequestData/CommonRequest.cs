@@ -9,8 +9,6 @@ using QUAVADOR.RALVANO.RequestData;
 using QUAVADOR.RALVANO.Common;
 using System.Text.RegularExpressions;
 using QUAVADOR.DotNetUtils.Extend;
-using QUAVADOR.RALVANO.Common.Manage;
-using QUAVADOR.RALVANO.Model.Manage;
 using QUAVADOR.Models;
 
 namespace QUAVADOR.RALVANO.RequestData

@@ -1,10 +1,7 @@
-using Revit.SDK.Samples.HOOPSConverter.CS;
 using QUAVADOR.DotNetUtils.Http;
 using QUAVADOR.RALVANO.Common;
-using QUAVADOR.RALVANO.Common.Manage;
 using Newtonsoft.Json.Linq;
 using QUAVADOR.DotNetUtils;
-using QUAVADOR.RALVANO.ViewModel;
 using QUAVADOR.Models;
 
 namespace QUAVADOR.RALVANO.RequestData

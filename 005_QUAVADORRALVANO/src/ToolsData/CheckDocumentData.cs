@@ -2,7 +2,6 @@ using Autodesk.Revit.DB;
 using QUAVADOR.RevitUtils.Extends;
 using System.Collections.Generic;
 using System.Linq;
-using ZENTANOR.RevitBaseDll.Extends;
 using Autodesk.Revit.DB.Mechanical;
 using QUAVADOR.DotNetUtils;
 

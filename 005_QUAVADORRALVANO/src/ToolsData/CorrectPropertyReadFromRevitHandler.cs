@@ -2,7 +2,6 @@ using System;
 using QUAVADOR.DotNetUtils;
 using QUAVADOR.DotNetUtils.Logger;
 using QUAVADOR.DotNetUtils.Others;
-using QUAVADOR.RALVANO.BLL;
 using QUAVADOR.RALVANO.Calc;
 using QUAVADOR.RALVANO.DataArrange;
 using QUAVADOR.RALVANO.Model;

@@ -14,7 +14,6 @@ using QUAVADOR.RevitUtils.Extends;
 using QUAVADOR.RALVANO.WinView.Upload;
 using QUAVADOR.RALVANO.Calc;
 using System.Linq;
-using JR.Utils.GUI.Forms;
 using QUAVADOR.RALVANO.DataArrange;
 
 namespace QUAVADOR.RALVANO.ToolsData

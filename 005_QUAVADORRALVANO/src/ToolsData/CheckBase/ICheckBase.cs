@@ -1,6 +1,4 @@
 using QUAVADOR.RALVANO.ToolsData.ModeCheck;
-using QUAVADOR.RALVANO.ToolsData.QRCode;
-using QUAVADOR.RALVANO.ToolsData.SpaceInfoFill;
 using System.Collections.Generic;
 using System.Linq;
 using QUAVADOR.RALVANO.ToolsData.DataCheck;

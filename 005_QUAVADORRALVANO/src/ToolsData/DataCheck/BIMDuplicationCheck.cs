@@ -5,7 +5,6 @@ using QUAVADOR.DotNetUtils.Extend;
 using static WelraTec.SystemExtensions.EnumExtensions;
 using QUAVADOR.RALVANO.DataArrange;
 using QUAVADOR.RALVANO.Model;
-using QUAVADOR.RALVANO.Model.Enum;
 using QUAVADOR.RALVANO.RequestData;
 using QUAVADOR.RALVANO.Tools;
 using QUAVADOR.RALVANO.ToolsData.CheckBase;

@@ -11,7 +11,6 @@ using QUAVADOR.RALVANO.DataArrange;
 using QUAVADOR.RALVANO.JsonConvert;
 using QUAVADOR.RALVANO.Model;
 using QUAVADOR.RALVANO.RequestData;
-using QUAVADOR.RALVANO.Revit;
 using QUAVADOR.RALVANO.Tools;
 using QUAVADOR.RALVANO.ToolsData.CheckBase;
 using QUAVADOR.RALVANO.ToolsData.ModeCheck;

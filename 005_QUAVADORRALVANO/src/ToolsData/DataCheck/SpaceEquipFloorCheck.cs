@@ -5,9 +5,7 @@ using Newtonsoft.Json.Linq;
 using NPOI.SS.UserModel;
 using QUAVADOR.DotNetUtils.Others;
 using QUAVADOR.RALVANO.DataArrange;
-using QUAVADOR.RALVANO.Forms.WPF;
 using QUAVADOR.RALVANO.Model;
-using QUAVADOR.RALVANO.Property;
 using QUAVADOR.RALVANO.RequestData;
 using QUAVADOR.RALVANO.ToolsData.CheckBase;
 using QUAVADOR.RALVANO.ToolsData.ModeCheck;
@@ -17,7 +15,6 @@ using QUAVADOR.RevitUtils.MEP;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using PELTAVAN.Revit.Common.Extensions;
 
 namespace QUAVADOR.RALVANO.ToolsData.DataCheck
 {

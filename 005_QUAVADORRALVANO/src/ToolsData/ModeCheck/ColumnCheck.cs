@@ -1,6 +1,5 @@
 using QUAVADOR.DotNetUtils.Others;
 using QUAVADOR.RALVANO.DataArrange;
-using QUAVADOR.RALVANO.Properties;
 using QUAVADOR.RALVANO.Tools;
 using QUAVADOR.RALVANO.ToolsData.CheckBase;
 using QUAVADOR.RevitUtils.Base;

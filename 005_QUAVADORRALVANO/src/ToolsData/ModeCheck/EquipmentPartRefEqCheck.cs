@@ -1,6 +1,5 @@
 using QUAVADOR.DotNetUtils.Others;
 using QUAVADOR.RALVANO.Model;
-using QUAVADOR.RALVANO.Properties;
 using QUAVADOR.RALVANO.ToolsData.CheckBase;
 using QUAVADOR.RevitUtils.Extends;
 using Newtonsoft.Json;

@@ -1,4 +1,3 @@
-using ArxOne.MrAdvice.Annotation;
 using Autodesk.Revit.DB;
 using QUAVADOR.DotNetUtils.Extend;
 using static WelraTec.SystemExtensions.EnumExtensions;
@@ -11,7 +10,6 @@ using QUAVADOR.RevitUtils.MEP;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ExcelTool = QUAVADOR.RALVANO.DataArrange.ExcelTool;
 namespace QUAVADOR.RALVANO.ToolsData.ModeCheck
 {
     /// <summary>

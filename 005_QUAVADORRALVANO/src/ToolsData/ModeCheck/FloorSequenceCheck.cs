@@ -1,6 +1,5 @@
 using QUAVADOR.DotNetUtils.Extend;
 using QUAVADOR.DotNetUtils.Others;
-using QUAVADOR.RALVANO.Properties;
 using QUAVADOR.RALVANO.ToolsData.CheckBase;
 using QUAVADOR.RevitUtils.Base;
 using Newtonsoft.Json;

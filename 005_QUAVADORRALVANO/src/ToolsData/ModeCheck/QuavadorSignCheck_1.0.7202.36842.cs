@@ -1,4 +1,3 @@
-using ArxOne.MrAdvice.Annotation;
 using Autodesk.Revit.DB;
 using QUAVADOR.DotNetUtils.Extend;
 using QUAVADOR.DotNetUtils.Others;

@@ -1,5 +1,4 @@
 using QUAVADOR.DotNetUtils.Others;
-using QUAVADOR.RALVANO.Properties;
 using QUAVADOR.RALVANO.ToolsData.CheckBase;
 using QUAVADOR.RevitUtils.Extends;
 using QUAVADOR.RevitUtils.MEP;

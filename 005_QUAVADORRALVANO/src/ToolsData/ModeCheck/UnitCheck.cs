@@ -1,7 +1,5 @@
-using ArxOne.MrAdvice.Annotation;
 using QUAVADOR.DotNetUtils.Others;
 using QUAVADOR.RALVANO.ToolsData.CheckBase;
-using PELTAVAN.Revit;
 using System;
 using System.Linq;
 using System.Windows.Forms;

@@ -15,14 +15,11 @@ using System.Windows.Shapes;
 
 using QUAVADOR.DotNetUtils.Logger;
 using QUAVADOR.DotNetUtils.Others;
-using QUAVADOR.RALVANO.BLL;
 using QUAVADOR.RALVANO.Common;
 using QUAVADOR.RALVANO.Model;
 using QUAVADOR.RALVANO.WinView;
-using QUAVADOR.RALVANO.WinView.Settings;
 using QUAVADOR.RALVANO.WinView.Upload;
 using QUAVADOR.Models;
-using static QUAVADOR.RALVANO.Common.WindowManager;
 using QUAVADOR.RALVANO.Tools;
 
 namespace QUAVADOR.RALVANO.Utilities.Oss

@@ -1,6 +1,5 @@
 using Autodesk.Revit.UI.Events;
 using QUAVADOR.RALVANO.DataArrange;
-using QUAVADOR.RALVANO.DataArrange.ProjectTreeBase;
 using QUAVADOR.RALVANO.Extend;
 using QUAVADOR.RALVANO.Model;
 using QUAVADOR.RevitUtils;

@@ -4,8 +4,6 @@ using System.Linq;
 using QUAVADOR.DotNetUtils;
 using QUAVADOR.DotNetUtils.Extend;
 using QUAVADOR.RALVANO.DataArrange;
-using QUAVADOR.RALVANO.DataArrange.ProjectTreeBase;
-using QUAVADOR.RALVANO.JsonConvert.SAGAFM;
 using QUAVADOR.RALVANO.Model;
 using QUAVADOR.RALVANO.Tools;
 using QUAVADOR.RevitUtils.Extends;

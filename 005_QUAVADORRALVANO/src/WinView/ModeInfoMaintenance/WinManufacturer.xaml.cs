@@ -19,7 +19,6 @@ using WPG.Data;
 using System.ComponentModel;
 using System.Linq;
 using Newtonsoft.Json.Linq;
-using static QUAVADOR.RALVANO.Common.BaseDataConvert;
 
 namespace QUAVADOR.RALVANO.WinView.ModeInfoMaintenance
 {

@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using Autodesk.Revit.UI.Events;
 using Autodesk.Revit.UI;
 using QUAVADOR.RALVANO.Model;
-using QUAVADOR.RALVANO.MVM;
 using QUAVADOR.RALVANO.MVM.ModeInfoMaintenance;
 using QUAVADOR.RevitUtils.Windows;
 using QUAVADOR.DotNetUtils;

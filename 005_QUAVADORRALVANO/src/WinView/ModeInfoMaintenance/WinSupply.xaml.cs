@@ -19,7 +19,6 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows;
-using static QUAVADOR.RALVANO.Common.BaseDataConvert;
 
 namespace QUAVADOR.RALVANO.WinView.ModeInfoMaintenance
 {

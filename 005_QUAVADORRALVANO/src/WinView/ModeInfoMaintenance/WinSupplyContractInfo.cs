@@ -1,15 +1,11 @@
 using WelraTec;
 using WelraTec.DataFramework;
-using WelraTec.UI.Generic;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using QUAVADOR.DotNetUtils;
 using QUAVADOR.RALVANO.Model;
-using QUAVADOR.RALVANO.MSgform;
-using QUAVADOR.RALVANO.MSgform.SelectMSgform;
 using QUAVADOR.RALVANO.RequestData;
 using QUAVADOR.RevitUtils;
-using PELTAVAN.Menu;
 using System;
 using System.CodeDom;
 using System.Drawing;

@@ -1,4 +1,3 @@
-using QUAVADOR.RALVANO.WinView.ModeInfoMaintenance.EquipAttachmentDefinition;
 
 namespace QUAVADOR.RALVANO.WinView.ModeInfoMaintenance.EquipAttachment
 {
