@@ -1,6 +1,4 @@
-using WPG.Common;
 using WPG.Data;
-using WPG.Model.Collection;
 using QUAVADOR.RALVANO.Model;
 
 namespace QUAVADOR.RALVANO.Extension

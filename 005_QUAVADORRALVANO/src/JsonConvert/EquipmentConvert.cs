@@ -1,7 +1,4 @@
-using WPG.Common;
 using WPG.Data;
-using WPG.Model.Collection;
-using WPG.Utility;
 using QUAVADOR.RALVANO.DataArrange;
 using QUAVADOR.RALVANO.Interface;
 using QUAVADOR.RALVANO.Model;
@@ -12,10 +9,8 @@ using Revit_api = Autodesk.Revit.DB;
 using Autodesk.Revit.DB;
 using QUAVADOR.RALVANO.Common;
 using QUAVADOR.DotNetUtils.Extend;
-using WPG.Controller;
 using System.Windows;
 using Autodesk.Revit.UI;
-using WPG.UI.Tree;
 
 namespace QUAVADOR.RALVANO.JsonConvert
 {

@@ -19,7 +19,6 @@ using QUAVADOR.RALVANO.Common;
 using System.Windows.Documents;
 using Com.FirmLib.UI;
 using Com.FirmLib.UI.Insuer;
-using Com.FirmLib.UI.Model;
 using WelraTec.DataFramework;
 using Com.FirmLib.Bll;
 using WelraTec.Wpf.Controls;

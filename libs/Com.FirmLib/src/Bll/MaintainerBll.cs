@@ -1,0 +1,9 @@
+namespace Com.FirmLib.Bll
+{
+    public class MaintainerBll : VenderBll
+    {
+        private MaintainerBll() : base("maintainer")
+        {
+        }
+    }
+}
