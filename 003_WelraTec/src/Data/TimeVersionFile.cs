@@ -36,11 +36,12 @@ namespace WelraTec.Data
         }
         public static string ReadFileVersion(string vFileName)
         {
-            // Assumes the name has no dot before the stamp: for "a.b.<stamp>.vf" this returns "b".
+            // The stamp is the part before ".vf", so a key may hold dots: "a.b.<stamp>.vf" gives
+            // the stamp.
             string[] names = vFileName.Split('.');
             if (names.Length > 1)
             {
-                return names[1];
+                return names[names.Length - 2];
             }
             return string.Empty;
         }
@@ -98,8 +99,8 @@ namespace WelraTec.Data
                 return string.Empty;
         }
         /// <summary>
-        /// The file is copied under the new version name and the old one is kept, so two versions
-        /// exist afterward.
+        /// The file is copied under the new version name and the old one is removed, so one
+        /// version exists afterward.
         /// </summary>
         public bool WriteVersion(string version)
         {
@@ -110,10 +111,11 @@ namespace WelraTec.Data
                 string[] names = fileName.Split('.');
                 if (names.Length > 1)
                 {
-                    names[1] = version;
+                    names[names.Length - 2] = version;
                 }
                 string newName = string.Join(".", names);
                 File.Copy(file, Path.Combine(Path.GetDirectoryName(file), newName), true);
+                if (newName != fileName) File.Delete(file);
                 return true;
             }
             else

@@ -32,9 +32,8 @@ namespace WelraTec.Data
                 if (navigation != null)
                 {
                     navigation.IsUpdateSelectedItems = true;
-                    // The handler receives the requested value, even when it was rejected and
-                    // CurrentItem became null.
-                    navigation.CurrentItemChanged?.Invoke(value);
+                    // The handler receives the accepted item, null when the value was rejected.
+                    navigation.CurrentItemChanged?.Invoke(m_CurrentItem);
                 }
             }
         }

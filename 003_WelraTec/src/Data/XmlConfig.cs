@@ -58,8 +58,8 @@ namespace WelraTec.Data
         [System.Diagnostics.DebuggerStepThrough]
 		public static T Load(IDataStore dataStore, List<Type> refTypes)
 		{
-			List<Type> ts = refTypes ;
-			// This mutates the caller's list by prepending T, and a null refTypes throws here.
+			List<Type> ts = refTypes ?? new List<Type>() ;
+			// This mutates the caller's list by prepending T; a null refTypes gives a new list.
 			ts.Insert(0 , typeof(T)) ;
 			XmlSerializer s=new XmlSerializer(typeof(T) , ts.ToArray());  
 			XmlDocument xdoc=new XmlDocument();

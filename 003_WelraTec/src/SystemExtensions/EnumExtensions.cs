@@ -17,9 +17,9 @@ namespace WelraTec.SystemExtensions
         {
             string strValue = t.ToString();
             // The field lookup uses the name from ToString, so a value with no single named
-            // member, such as a combined flags value or an undefined number, gets a null field and
-            // throws below.
+            // member, such as a combined flags value or an undefined number, gives that text.
             FieldInfo oFieldInfo = t.GetType().GetField(strValue);
+            if (oFieldInfo == null) return strValue;
             // Only the first DescriptionAttribute is used; without one the member name is
             // returned.
             object[] aDescriptionAttributes = oFieldInfo.GetCustomAttributes(typeof(DescriptionAttribute),

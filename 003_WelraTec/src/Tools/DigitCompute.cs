@@ -76,7 +76,7 @@ namespace WelraTec.Tools
         sb.Append(scResult.Pop());
       }
 
-      return sb.ToString();
+      return no.Substring(0, a + 1) + sb.ToString();
     }
   }
 }

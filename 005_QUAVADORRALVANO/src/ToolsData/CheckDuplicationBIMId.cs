@@ -3,7 +3,6 @@ using Newtonsoft.Json.Linq;
 using NPOI.HSSF.UserModel;
 using NPOI.SS.UserModel;
 using NPOI.XSSF.UserModel;
-using QUAVADOR.DotNetUtils.Files;
 using QUAVADOR.DotNetUtils.Others;
 using QUAVADOR.RALVANO.Common;
 using QUAVADOR.RALVANO.DataArrange;

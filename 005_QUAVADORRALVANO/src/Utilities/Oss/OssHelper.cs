@@ -13,7 +13,6 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Shapes;
 
-using QUAVADOR.DotNetUtils.Files;
 using QUAVADOR.DotNetUtils.Logger;
 using QUAVADOR.DotNetUtils.Others;
 using QUAVADOR.RALVANO.BLL;
