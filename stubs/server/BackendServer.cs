@@ -1,6 +1,7 @@
-// Stands in for the data-platform backend (data platform, godhand, scan-building, image service and
-// phone-code sign-in): one HttpListener on 127.0.0.1 that keeps what the client posts in memory and
-// answers queries from it. This file holds the host, the routing and the seed.
+// Stands in for the data-platform backend (data platform, godhand, scan-building, image service,
+// phone-code sign-in and the vendor library): one HttpListener on 127.0.0.1 that keeps what the
+// client posts in memory and answers queries from it. This file holds the host, the routing and
+// the seed.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -26,7 +27,7 @@ namespace RALVANO.Server
         {
             Port = port;
             m_Listener.Prefixes.Add(BaseUrl);
-            m_Routes = ObjectRoutes().Concat(ScanBuildingRoutes()).Concat(ServiceRoutes())
+            m_Routes = ObjectRoutes().Concat(ScanBuildingRoutes()).Concat(ServiceRoutes()).Concat(VenderRoutes())
                 .ToDictionary(t => t.Key, t => t.Value);
             m_Routes["stub/seed"] = r => { Seed(r.Body); return Ok(); };
             m_Routes["stub/code"] = r => CodeFor(r.Q("phone")) is string c ? Ok("phone", r.Q("phone"), "code", c) : Fail("no code sent to " + r.Q("phone"));
@@ -78,6 +79,7 @@ namespace RALVANO.Server
                 foreach (JObject q in Items(seed["qrcodes"])) m_QRCodes.Add(q);
                 foreach (var d in Props(seed["dicts"])) m_Dicts[d.Name] = d.Value;
                 foreach (var d in Props(seed["infocodes"])) m_InfoCodes[d.Name] = d.Value;
+                SeedVenders(seed["venders"]);
             }
         }
 

@@ -5,8 +5,9 @@ namespace Com.FirmLib.Bll
 {
     /// <summary>
     /// What a project reads from the vendor library: the product types of an equipment family,
-    /// the vendors taken into the project, and their contracts and policies there (these send the
-    /// project's secret).
+    /// the vendors taken into the project, and their contracts and policies there. The project goes
+    /// as projectId, and with the project's secret for contracts and policies, as in the backend's
+    /// other project calls.
     /// </summary>
     public class StationVenderBll
     {
@@ -33,18 +34,18 @@ namespace Com.FirmLib.Bll
         public List<SupplyContractItem> GetSupplyContractItems(string projectId, string venderId, string secret)
         {
             return VenderBll.Dao.Query<SupplyContractItem>("venders-dp/contract",
-                "ProjectId", projectId, "VenderId", venderId, "secret", secret);
+                "projectId", projectId, "VenderId", venderId, "secret", secret);
         }
 
         public List<InsuerPolicyItem> GetInsuerContractItems(string projectId, string venderId, string secret)
         {
             return VenderBll.Dao.Query<InsuerPolicyItem>("venders-dp/policy",
-                "ProjectId", projectId, "VenderId", venderId, "secret", secret);
+                "projectId", projectId, "VenderId", venderId, "secret", secret);
         }
 
         private static List<VenderLinkItem> GetLinkerItems(string projectId, string type)
         {
-            return VenderBll.Dao.Query<VenderLinkItem>("venders-dp/linker", "ProjectId", projectId, "Type", type);
+            return VenderBll.Dao.Query<VenderLinkItem>("venders-dp/linker", "projectId", projectId, "Type", type);
         }
     }
 }

@@ -10,8 +10,9 @@ namespace FirmHttpDao
 {
     /// <summary>
     /// JSON over HTTP to the vendor routes. A collection route answers
-    /// GET {route}/query?Field=value&amp;... with the records whose fields equal every value given,
-    /// and POST {route}/save with the stored record. Every reply is
+    /// GET {route}/query?Field=value&amp;... with the records whose fields equal every value given
+    /// (names match in any case; secret is no field but the project's password), and
+    /// POST {route}/save with the stored record. Every reply is
     /// {"Result","ResultMsg","Count","Content"}; a Result other than "success" throws with
     /// ResultMsg, and a failed request throws with the URL in its message.
     /// </summary>
