@@ -46,7 +46,7 @@ namespace QUAVADOR.RALVANO
                     var settings = GetCurrentJsonSetting();
                     // Serialization runs on the worker thread while the caller may still be
                     // changing Items.
-                    var serializeObject = JsonConvert.SerializeObject(Items, settings);
+                    var serializeObject = Newtonsoft.Json.JsonConvert.SerializeObject(Items, settings);
 
                     var path = filePath;
                     var folder = Path.GetDirectoryName(path);
@@ -75,7 +75,7 @@ namespace QUAVADOR.RALVANO
                 var settings = GetCurrentJsonSetting();
 
                 // A null result, for example from the JSON literal null, leaves Items untouched.
-                var dict = JsonConvert.DeserializeObject<Dictionary<String, T>>(content, settings);
+                var dict = Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<String, T>>(content, settings);
                 if (dict == null)
                     return;
 

@@ -112,7 +112,7 @@ namespace QUAVADOR.RALVANO
         /// <summary>
         /// update revit element
         /// </summary>
-        public static void UpdateElementByRalvano(Element element, string ralvanoParameterName, string value)
+        public static void UpdateElementByRalvano(this Element element, string ralvanoParameterName, string value)
         {
             UpdateElementByRalvano(element, ralvanoParameterName, value, true);
         }
@@ -120,7 +120,7 @@ namespace QUAVADOR.RALVANO
         /// <summary>
         /// update revit element
         /// </summary>
-        public static void UpdateElementByRalvano(Element element, string ralvanoParameterName, string value, bool checkValueEmpty)
+        public static void UpdateElementByRalvano(this Element element, string ralvanoParameterName, string value, bool checkValueEmpty)
         {
             // By default, blank or whitespace values are ignored so they never overwrite an
             // existing value.

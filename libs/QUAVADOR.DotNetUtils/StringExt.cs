@@ -18,6 +18,19 @@ namespace QUAVADOR.DotNetUtils
         }
 
         /// <summary>
+        /// A value counts as empty when it is null or its text is empty.
+        /// </summary>
+        public static bool IsNullOrEmpty(this object value)
+        {
+            return string.IsNullOrEmpty(value?.ToString());
+        }
+
+        public static bool IsNotNullEmpty(this object value)
+        {
+            return !IsNullOrEmpty(value);
+        }
+
+        /// <summary>
         /// 0 when the text is no whole number.
         /// </summary>
         public static int ToInt(this string str)

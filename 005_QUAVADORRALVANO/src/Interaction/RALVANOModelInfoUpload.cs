@@ -65,7 +65,7 @@ namespace QUAVADOR.RALVANO.Interaction
                 var jobj = CommonTool.GetPropertyJObject(RALVANOBuiltInParameter.FloorMap, fileFullPath);
                 // The floor record is pointed at the new file name last; the return value reflects
                 // this update.
-                hasSuccess = (floorId).UpdateInfosSigle(jobj);
+                hasSuccess = CommonConvert.UpdateInfosSigle(floorId, jobj);
             }
 
             return hasSuccess;

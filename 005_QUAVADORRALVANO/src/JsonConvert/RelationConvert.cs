@@ -36,7 +36,7 @@ namespace QUAVADOR.RALVANO.JsonConvert
                 var graphId = RelationRequest.GetCurrentGraphId(graphType);
                 if (graphId == null)
                     return;
-                string content = RelationRequest.QueryRelation(graphId, from_id: oldfromId, rel_type: relType);
+                string content = RelationRequest.QueryRelation(graphId, fromId: oldfromId, toId: null, relType: relType);
                 if (content.IsRequestHasItem())
                 {
                     JObject jsonconvert = JObject.Parse(content);
@@ -66,9 +66,9 @@ namespace QUAVADOR.RALVANO.JsonConvert
             {
                 // Delete runs before add, and add only follows a successful delete. A failed add
                 // leaves the relation removed.
-                var collationCode = RelationRequest.DeleteRelation(graphId, from_id: oldfromId, to_id: toid, rel_type: relType);
+                var collationCode = RelationRequest.DeleteRelation(graphId, fromId: oldfromId, toId: toid, relType: relType);
                 if (collationCode)
-                    RelationRequest.AddRelation(graphId, from_id: newfromId, to_id: toid, rel_type: relType);
+                    RelationRequest.AddRelation(graphId, fromId: newfromId, toId: toid, relType: relType);
             }
             catch (Exception e)
             {
@@ -87,7 +87,7 @@ namespace QUAVADOR.RALVANO.JsonConvert
             var gId = RelationRequest.GetCurrentGraphId(graphId);
             if (gId == null)
                 return null;
-            string content = RelationRequest.QueryRelation(gId, from_id: fromid, rel_type: relType);
+            string content = RelationRequest.QueryRelation(gId, fromId: fromid, toId: null, relType: relType);
             if (content.IsRequestHasItem())
             {
                 JObject jsonconvert = JObject.Parse(content);

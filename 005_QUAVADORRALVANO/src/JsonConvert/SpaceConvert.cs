@@ -49,7 +49,7 @@ namespace QUAVADOR.RALVANO.JsonConvert
             var BimID = mode.BimID;
 
             // Looks up the space by floor plus BIM id. Type code "Si" selects space objects.
-            var responseJson = CommonRequest.QueryObjectByBIMID(floorId, BimID, "Si");
+            var responseJson = CommonRequest.QueryObjectByBIMID(floorId, BimID, new[] { "Si" });
             if (!responseJson.IsRequestHasItem())
                 return false;
             var jsonConvert = JObject.Parse(responseJson);

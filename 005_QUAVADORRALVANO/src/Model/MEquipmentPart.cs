@@ -143,7 +143,7 @@ namespace QUAVADOR.RALVANO.Model
 
         public override CompositeItem SetFixedProperty()
         {
-            return ModeInfoMaintenance.PWGInstace.SetFixedProperty(this);
+            return WinView.ModeInfoMaintenance.PWGInstace.SetFixedProperty(this);
         }
 
         public override void ReadRevitParamter(Element elem, bool isSubjectToMode = false)

@@ -242,6 +242,24 @@ namespace QUAVADOR.RALVANO.Model
 
 
 
+        /// <summary>
+        /// Starts pushing property changes to Revit and the cloud; StopWatch ends it.
+        /// </summary>
+        public void BeginWatch()
+        {
+            PropertyChanged -= MEquipment_PropertyChanged;
+            PropertyChanged += MEquipment_PropertyChanged;
+        }
+
+        /// <summary>
+        /// Builds the property grid's items for this record and fills in their values.
+        /// </summary>
+        public void SetPropertyGridValue()
+        {
+            CompositeItem = WinView.ModeInfoMaintenance.PWGInstace.GetItems(this);
+            WinView.ModeInfoMaintenance.PWGInstace.InitValues(this);
+        }
+
         public void StopWatch()
         {
             try

@@ -9,6 +9,7 @@ namespace QUAVADOR.RALVANO.Model
         panorama,
         image_video,
         video,
-        file
+        file,
+        working
     }
 }

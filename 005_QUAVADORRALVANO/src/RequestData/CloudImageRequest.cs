@@ -58,7 +58,7 @@ namespace QUAVADOR.RALVANO.RequestData
                 // request stream opens so the loop can stop once a read returns 0.
                 int blocksize = 4096;
                 byte[] buffer = new byte[blocksize];
-                using (var fileStream = new FileStream(fullPath, FileMode.Open, FileAccess.Read))
+                using (var fileStream = new System.IO.FileStream(fullPath, FileMode.Open, FileAccess.Read))
                 {
                     var fileReader = new BinaryReader(fileStream);
                     int reader = fileReader.Read(buffer, 0, blocksize);

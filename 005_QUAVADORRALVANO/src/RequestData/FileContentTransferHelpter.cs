@@ -698,7 +698,7 @@ namespace QUAVADOR.RALVANO.RequestData
             var r = JObject.Parse(result);
 
             // Content holds the list of matching keys. A null Content gives an empty list.
-            files = JsonConvert.DeserializeObject<List<string>>(r["Content"].ToString()) ?? new List<string>();
+            files = Newtonsoft.Json.JsonConvert.DeserializeObject<List<string>>(r["Content"].ToString()) ?? new List<string>();
             return files;
         }
 
@@ -719,7 +719,7 @@ namespace QUAVADOR.RALVANO.RequestData
             var r = JObject.Parse(result);
             // The response lists the keys that were actually deleted. Callers compare it with
             // their input to find out what succeeded.
-            deleteList = JsonConvert.DeserializeObject<List<string>>(r["Content"].ToString()) ?? new List<string>();
+            deleteList = Newtonsoft.Json.JsonConvert.DeserializeObject<List<string>>(r["Content"].ToString()) ?? new List<string>();
             return deleteList;
         }
 

@@ -114,7 +114,7 @@ namespace QUAVADOR.RALVANO.RequestData
         /// </summary>
         public static RequestResult CreatePostResult(string str)
         {
-            RequestResult result = JsonConvert.DeserializeObject<RequestResult>(str);
+            RequestResult result = Newtonsoft.Json.JsonConvert.DeserializeObject<RequestResult>(str);
             return result;
         }
 

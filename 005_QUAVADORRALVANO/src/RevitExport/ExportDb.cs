@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using QUAVADOR.RALVANO.JsonConvert;
 
-using RalvanoDb = System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<QUAVADOR.RALVANO.RalvanoElement>>;
+using RalvanoDb = System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<QUAVADOR.RALVANO.RevitExport.RalvanoElement>>;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 

@@ -18,7 +18,7 @@ namespace QUAVADOR.RALVANO.Tools
         /// 关闭文档
         /// </summary>
         /// <param name="path"></param>
-        public static bool CloseDoc(string path)
+        public static bool CloseDoc(this string path)
         {
             // Unsaved documents have an empty PathName, so they never pass this check and are
             // reported as not closed.

@@ -79,7 +79,7 @@ namespace QUAVADOR.RALVANO.Tools
                 //指第一期的地块相关
                 if (res)
                 {
-                    res = res && QUAVADOR.RALVANO.Common.PhaseUtil.IsPhase1Space(space);
+                    res = res && QUAVADOR.RALVANO.PhaseUtil.IsPhase1Space(space);
                 }
             }
             return res;

@@ -10,7 +10,7 @@ namespace QUAVADOR.RALVANO.ToolsData
     /// <summary>
     /// 校验文档是否符合SAGA文件规范
     /// </summary>
-    public class CheckDocumentData
+    public static class CheckDocumentData
     {
         /// <summary>
         /// Starts from imperial units and only switches length display to millimetres; every other
@@ -25,7 +25,7 @@ namespace QUAVADOR.RALVANO.ToolsData
             return units;
         }
 
-        public static bool IsLengthMMUnit(Autodesk.Revit.DB.Document doc)
+        public static bool IsLengthMMUnit(this Autodesk.Revit.DB.Document doc)
         {
             //尺寸单位
             Autodesk.Revit.DB.Units units = doc.GetUnits();

@@ -143,7 +143,7 @@ namespace QUAVADOR.RALVANO.ToolsData
             // only after the workbook has written without error.
             MemoryStream ms = new MemoryStream();
             book.Write(ms);
-            using (FileStream fs = new FileStream(fileName, FileMode.Create, FileAccess.Write))
+            using (System.IO.FileStream fs = new System.IO.FileStream(fileName, FileMode.Create, FileAccess.Write))
             {
                 byte[] data = ms.ToArray();
                 fs.Write(data, 0, data.Length);

@@ -158,7 +158,7 @@ namespace QUAVADOR.RALVANO.ToolsData
                 MemoryStream ms = new MemoryStream();
                 workbook.Write(ms);
                 workbook = null;
-                using (FileStream fs = new FileStream(fileName, FileMode.Create, FileAccess.Write))
+                using (System.IO.FileStream fs = new System.IO.FileStream(fileName, FileMode.Create, FileAccess.Write))
                 {
                     byte[] data = ms.ToArray();
                     fs.Write(data, 0, data.Length);
@@ -228,7 +228,7 @@ namespace QUAVADOR.RALVANO.ToolsData
                 MemoryStream ms = new MemoryStream();
                 workbook.Write(ms);
                 workbook = null;
-                using (FileStream fs = new FileStream(fileName, FileMode.Create, FileAccess.Write))
+                using (System.IO.FileStream fs = new System.IO.FileStream(fileName, FileMode.Create, FileAccess.Write))
                 {
                     byte[] data = ms.ToArray();
                     fs.Write(data, 0, data.Length);

@@ -135,7 +135,7 @@ namespace QUAVADOR.RALVANO.ToolsData
                 MemoryStream ms = new MemoryStream();
                 book.Write(ms);
                 book = null;
-                using (FileStream fs = new FileStream(fileName, FileMode.Create, FileAccess.Write))
+                using (System.IO.FileStream fs = new System.IO.FileStream(fileName, FileMode.Create, FileAccess.Write))
                 {
                     byte[] data = ms.ToArray();
                     fs.Write(data, 0, data.Length);

@@ -48,9 +48,14 @@ namespace QUAVADOR.RALVANO.ToolsData.CheckBase
             switch (style)
             {
                 case DataCheckNPOIStyle.Title:
+                case DataCheckNPOIStyle.YellowNormal:
                     cellStyle = LeftCenterBlackYellowStyle(workbook);
                     break;
                 case DataCheckNPOIStyle.Error:
+                case DataCheckNPOIStyle.Abnormal:
+                case DataCheckNPOIStyle.WRONG:
+                case DataCheckNPOIStyle.DataRed:
+                case DataCheckNPOIStyle.BadValue:
                     cellStyle = LeftCenterRedStyle(workbook);
                     break;
                 case DataCheckNPOIStyle.HyperLink:

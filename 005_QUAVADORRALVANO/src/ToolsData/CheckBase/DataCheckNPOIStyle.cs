@@ -10,8 +10,10 @@ namespace QUAVADOR.RALVANO.ToolsData.CheckBase
     public enum DataCheckNPOIStyle
     {
         /// <summary>
-        /// Cell styles used when exporting check results with NPOI.
+        /// Cell styles used when exporting check results with NPOI. Normal (1) and Abnormal (2)
+        /// are the passed and failed rows of the summary sheet.
         /// </summary>
-        Title,Content,Error,HyperLink,None
+        None,Normal,Abnormal,Title,Content,Error,HyperLink,
+        BASE,WRONG,YellowNormal,DataGreen,DataRed,RightValue,BadValue
     }
 }

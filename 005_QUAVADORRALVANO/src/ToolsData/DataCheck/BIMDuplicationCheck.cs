@@ -157,7 +157,7 @@ namespace QUAVADOR.RALVANO.ToolsData.DataCheck
                 IRow row = sheet.CreateRow(i - 1);
                 row.AddCell(0, $"总检查{Results.Count}条数据，未通过检查的如下", DataCheckNPOIStyle.Title);
                 //字段定义
-                foreach (var item in Results)
+                foreach (BIMDuplicationCheckResult item in Results)
                 {
                     i++;
                     IRow r = sheet.CreateRow(i);
@@ -299,10 +299,10 @@ namespace QUAVADOR.RALVANO.ToolsData.DataCheck
                 };
                 // Equipment, parts, beacons and spaces are reported in this order, so rows for one
                 // floor appear grouped by element type.
-                action(calcContext.MEquipments.ToList(), results, DCElementType.Equipment);
-                action(calcContext.MEquipmentParts.ToList(), results, DCElementType.EuipmentPart);
-                action(calcContext.MBeacons.ToList(),        results, DCElementType.Beacon);
-                action(calcContext.MSpaces.ToList(),         results, DCElementType.Space);
+                action(calcContext.MEquipments.ToList<MRevitEquipBase>(), results, DCElementType.Equipment);
+                action(calcContext.MEquipmentParts.ToList<MRevitEquipBase>(), results, DCElementType.EuipmentPart);
+                action(calcContext.MBeacons.ToList<MRevitEquipBase>(),        results, DCElementType.Beacon);
+                action(calcContext.MSpaces.ToList<MRevitEquipBase>(),         results, DCElementType.Space);
             }
             catch (Exception ex)
             {
@@ -325,7 +325,7 @@ namespace QUAVADOR.RALVANO.ToolsData.DataCheck
                 IRow row = sheet.CreateRow(i - 1);
                 row.AddCell(0, $"总检查{Results.Count}条数据，未通过检查的如下", DataCheckNPOIStyle.Title);
                 //字段定义
-                foreach (var item in Results)
+                foreach (MissDutyOrModeCheckResult item in Results)
                 {
                     i++;
                     IRow r = sheet.CreateRow(i);
@@ -491,7 +491,7 @@ namespace QUAVADOR.RALVANO.ToolsData.DataCheck
                 IRow row = sheet.CreateRow(i - 1);
                 row.AddCell(0, $"总检查{Results.Count}条数据，未通过检查的如下", DataCheckNPOIStyle.Title);
                 //字段定义
-                foreach (var item in Results)
+                foreach (QRCodeContextCheckResult item in Results)
                 {
                     // Only mismatches are written, but the heading still counts every compared
                     // record, so the heading total can exceed the rows below it.

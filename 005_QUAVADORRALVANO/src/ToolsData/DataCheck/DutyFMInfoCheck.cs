@@ -208,14 +208,6 @@ namespace QUAVADOR.RALVANO.ToolsData.DataCheck
 
     }
 
-    class QRCodeContextCheckResult : DataCheckResultBase
-    {
-        public string QRKey { get; set; }
-        public string FMId { get; set; }
-        public string DutyId { get; set; }
-        public string ReferDutyId { get; set; }
-    }
-
     class DutyFMInfoCheckResult : DataCheckResultBase
     {
         public string FloorName { get; set; }

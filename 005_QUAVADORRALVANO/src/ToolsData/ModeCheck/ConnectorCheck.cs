@@ -61,7 +61,7 @@ namespace QUAVADOR.RALVANO.ToolsData.ModeCheck
             // Reloaded on every run so the lookup by code in GetDefineConType sees the current
             // rule table.
             m_ProDefineConnectors = GetPreDefineConnectors();
-            foreach (var item in RBase.Results)
+            foreach (QuavadorSignCheckResult item in RBase.Results)
             {
                 List<ModeCheckResultBase> bTmp = Check(item);
                 Results.AddRange(bTmp);
@@ -140,7 +140,7 @@ namespace QUAVADOR.RALVANO.ToolsData.ModeCheck
             ret.FamilyName = element.GetFamilyName();
             // A four-character family code is reported as Equipment; any other length as
             // EquipmentPart.
-            ret.Type = code.Length == 4 ? DCElementType.Equipment : DCElementType.EquipmentPart;
+            ret.Type = code.Length == 4 ? DCElementType.Equipment : DCElementType.EuipmentPart;
             ret.Id = element.Id.ToString();
             ret.IsRight = true;
             // Both domains are checked so one result can collect both messages; a domain marked

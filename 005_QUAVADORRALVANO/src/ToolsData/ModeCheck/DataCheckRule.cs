@@ -297,7 +297,7 @@ namespace QUAVADOR.RALVANO.ToolsData.ModeCheck
                 //新建一个excel文件流
                 book.Write(ms);
                 //excel文件流保存在内存中
-                using (FileStream fs = new FileStream(fileName, FileMode.Create, FileAccess.Write))
+                using (System.IO.FileStream fs = new System.IO.FileStream(fileName, FileMode.Create, FileAccess.Write))
                 {
                     byte[] data = ms.ToArray();
                     fs.Write(data, 0, data.Length);

@@ -43,7 +43,7 @@ namespace QUAVADOR.RALVANO.ToolsData.ModeCheck
         private bool GetCheckResult()
         {
             var result = true;
-            foreach (var sign in RBase.Results)
+            foreach (QuavadorSignCheckResult sign in RBase.Results)
             {
                 CheckCurrentFloor(sign);
             }

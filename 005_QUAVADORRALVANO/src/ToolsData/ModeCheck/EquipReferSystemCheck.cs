@@ -55,7 +55,7 @@ namespace QUAVADOR.RALVANO.ToolsData.ModeCheck
             // Rules are reloaded on every run; every signed document's results are added to
             // Results before the overall verdict is taken.
             m_EquipReferSystems = DataCheckRule.GetEquipReferSystems();
-            foreach (var signResult in RBase.Results)
+            foreach (QuavadorSignCheckResult signResult in RBase.Results)
             {
                 var result = Check(signResult);
                 Results.AddRange(result);

@@ -49,7 +49,7 @@ namespace QUAVADOR.RALVANO.ToolsData.ModeCheck
         bool GetCheckResult()
         {
             bool bRet = true;
-            foreach (var item in RBase.Results)
+            foreach (QuavadorSignCheckResult item in RBase.Results)
             {
                 var doc = item.RDocument;
                 var items = doc.GetRalvanoElements();

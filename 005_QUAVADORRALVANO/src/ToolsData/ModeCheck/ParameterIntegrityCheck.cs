@@ -45,7 +45,7 @@ namespace QUAVADOR.RALVANO.ToolsData.ModeCheck
         private bool FamilyNameCodeCheck()
         {
             bool isRight = true;
-            foreach (var signResult in RBase.Results)
+            foreach (QuavadorSignCheckResult signResult in RBase.Results)
             {
                 var docu = signResult.RDocument;
                 var elements = docu.GetRalvanoElements();

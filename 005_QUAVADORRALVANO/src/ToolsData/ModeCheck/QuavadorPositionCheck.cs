@@ -45,7 +45,7 @@ namespace QUAVADOR.RALVANO.ToolsData.ModeCheck
         {
             bool bRet = true;
             var rate = m_RateValue;  
-            foreach (var result in RBase.Results)
+            foreach (QuavadorSignCheckResult result in RBase.Results)
             {
                 var passRate = result.RCPassRate;
                 // Compares against the rate within a tolerance of 0.01, so a rate of 0.795 may
