@@ -22,5 +22,16 @@ namespace QUAVADOR.RALVANO.WinView.Upload
         {
             InitializeComponent();
         }
+
+        /// <summary>
+        /// 上传勾选的楼层，完成后关闭
+        /// </summary>
+        private void BtnUpload_OnClick(object sender, RoutedEventArgs e)
+        {
+            var vm = (VMUploadModeManage)DataContext;
+            if (!vm.CanUpload(null)) return;
+            vm.Upload(null);
+            Close();
+        }
     }
 }
