@@ -17,7 +17,7 @@ using System.Windows.Forms;
 using System.Windows.Interop;
 using System.Windows.Media;
 using Color = System.Drawing.Color;
-using NPOI.HPSF;
+using WPG.Data;
 using Com.FirmLib.Bll;
 using Com.FirmLib.Models;
 using System.IO;
