@@ -90,6 +90,25 @@ namespace Autodesk.Revit.DB
         public Document EditFamily(Family family) =>
             new Document(Application, string.Empty, new ModelData()) { m_EditedFamily = family };
 
+        /// <summary>Loads a family file (a model file holding a Family and its FamilySymbols); the family takes the
+        /// file's name. False, with no family, when a family of that name is already loaded.</summary>
+        public bool LoadFamily(string filename, out Family family)
+        {
+            family = null;
+            var name = Path.GetFileNameWithoutExtension(filename);
+            if (m_Elements.Values.OfType<Family>().Any(f => f.Name == name)) return false;
+            var elements = ModelData.FromJson<ModelData>(File.ReadAllText(filename)).Elements ?? new List<ElementData>();
+            var familyData = elements.Single(e => e.Class == nameof(Family));
+            familyData.Name = name;
+            family = (Family)Add(familyData);
+            foreach (var symbol in elements.Where(e => e.Class == nameof(FamilySymbol)))
+            {
+                symbol.Family = family.Data.Id;
+                Add(symbol);
+            }
+            return true;
+        }
+
         public void Save()
         {
             if (string.IsNullOrEmpty(PathName)) throw new InvalidOperationException("The document has no file to save to.");
@@ -157,7 +176,7 @@ namespace Autodesk.Revit.DB
             return (FamilyInstance)Add(data);
         }
 
-        private Element Add(ElementData data)
+        internal Element Add(ElementData data)
         {
             CheckModifiable();
             data.Id = m_NextId++;

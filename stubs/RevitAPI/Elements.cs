@@ -52,7 +52,8 @@ namespace Autodesk.Revit.DB
             typeof(Wall), typeof(WallType), typeof(Space), typeof(Room), typeof(Phase), typeof(Level), typeof(LevelType),
             typeof(Grid), typeof(View), typeof(ViewPlan), typeof(CurveElement), typeof(ModelCurve), typeof(ModelLine),
             typeof(MEPSystem), typeof(MechanicalSystem), typeof(MEPSystemType), typeof(MechanicalSystemType),
-            typeof(PipingSystemType), typeof(CableTrayType), typeof(Pipe),
+            typeof(PipingSystemType), typeof(CableTrayType), typeof(Pipe), typeof(RevitLinkInstance),
+            typeof(ExtensibleStorage.DataStorage),
         };
 
         internal static Element Create(ElementData data, Document doc)
@@ -127,6 +128,25 @@ namespace Autodesk.Revit.DB
 
         internal Element Ref(int id) => id == 0 ? null : Doc.GetElement(new ElementId(id));
 
+        /// <summary>A box solid over the element's bounding box; null when it has none.</summary>
+        public GeometryElement get_Geometry(Options options)
+        {
+            var box = get_BoundingBox(null);
+            return box == null ? null : new GeometryElement(Solid.Box(box.Min, box.Max));
+        }
+
+        /// <summary>The element's entity of that schema, or an invalid entity.</summary>
+        public ExtensibleStorage.Entity GetEntity(ExtensibleStorage.Schema schema) =>
+            Data.Entities != null && Data.Entities.TryGetValue(schema.GUID.ToString(), out var values)
+                ? new ExtensibleStorage.Entity(schema, values) : new ExtensibleStorage.Entity();
+
+        public void SetEntity(ExtensibleStorage.Entity entity)
+        {
+            Doc.CheckModifiable();
+            if (Data.Entities == null) Data.Entities = new Dictionary<string, Dictionary<string, string>>();
+            Data.Entities[entity.Schema.GUID.ToString()] = new Dictionary<string, string>(entity.Values);
+        }
+
         internal static Line LineOf(double[][] curve) => curve == null ? null : Line.CreateBound(XYZ.Of(curve[0]), XYZ.Of(curve[1]));
     }
 
@@ -195,7 +215,14 @@ namespace Autodesk.Revit.DB
         private static int ToInt(string s, int missing) => string.IsNullOrEmpty(s) ? missing : int.Parse(s, CultureInfo.InvariantCulture);
     }
 
-    public class ElementType : Element { }
+    public class ElementType : Element
+    {
+        /// <summary>Null: model files hold no preview images (Revit gives null for a type without one).</summary>
+        public System.Drawing.Bitmap GetPreviewImage(System.Drawing.Size size) => null;
+    }
+
+    /// <summary>A linked model placed in the document; the stand-in keeps only the element.</summary>
+    public class RevitLinkInstance : Element { }
 
     public class Family : Element
     {

@@ -1,6 +1,8 @@
 // Stands in for Autodesk Revit: points, straight curves, locations and bounding boxes. Lengths are in feet.
 using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Globalization;
 
 namespace Autodesk.Revit.DB
@@ -89,5 +91,83 @@ namespace Autodesk.Revit.DB
     public class LocationCurve : Location
     {
         public Curve Curve => Element.LineOf(Owner.Data.Curve);
+    }
+
+    public class Options { }
+
+    public abstract class GeometryObject { }
+
+    /// <summary>An element's geometry: here one box solid.</summary>
+    public class GeometryElement : GeometryObject, IEnumerable<GeometryObject>
+    {
+        private readonly List<GeometryObject> m_Objects;
+
+        internal GeometryElement(params GeometryObject[] objects) { m_Objects = objects.ToList(); }
+
+        public IEnumerator<GeometryObject> GetEnumerator() => m_Objects.GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+
+    public class Solid : GeometryObject
+    {
+        private Solid(List<Face> faces) { Faces = new FaceArray(faces); }
+
+        public FaceArray Faces { get; }
+
+        /// <summary>The six planar faces of an axis-aligned box, each loop running counter-clockwise seen from outside.</summary>
+        internal static Solid Box(XYZ min, XYZ max)
+        {
+            XYZ P(int x, int y, int z) => new XYZ(x == 0 ? min.X : max.X, y == 0 ? min.Y : max.Y, z == 0 ? min.Z : max.Z);
+            return new Solid(new List<Face>
+            {
+                new PlanarFace(new XYZ(0, 0, -1), P(0, 0, 0), P(0, 1, 0), P(1, 1, 0), P(1, 0, 0)),
+                new PlanarFace(XYZ.BasisZ, P(0, 0, 1), P(1, 0, 1), P(1, 1, 1), P(0, 1, 1)),
+                new PlanarFace(new XYZ(-1, 0, 0), P(0, 0, 0), P(0, 0, 1), P(0, 1, 1), P(0, 1, 0)),
+                new PlanarFace(new XYZ(1, 0, 0), P(1, 0, 0), P(1, 1, 0), P(1, 1, 1), P(1, 0, 1)),
+                new PlanarFace(new XYZ(0, -1, 0), P(0, 0, 0), P(1, 0, 0), P(1, 0, 1), P(0, 0, 1)),
+                new PlanarFace(new XYZ(0, 1, 0), P(0, 1, 0), P(0, 1, 1), P(1, 1, 1), P(1, 1, 0)),
+            });
+        }
+    }
+
+    public class FaceArray : IEnumerable
+    {
+        private readonly List<Face> m_Faces;
+
+        internal FaceArray(List<Face> faces) { m_Faces = faces; }
+
+        public int Size => m_Faces.Count;
+        public Face get_Item(int index) => m_Faces[index];
+
+        public IEnumerator GetEnumerator() => m_Faces.GetEnumerator();
+    }
+
+    public abstract class Face
+    {
+        internal List<CurveLoop> Loops = new List<CurveLoop>();
+
+        public IList<CurveLoop> GetEdgesAsCurveLoops() => Loops.ToList();
+    }
+
+    public class PlanarFace : Face
+    {
+        /// <summary>A face bounded by one loop of lines through the corners.</summary>
+        internal PlanarFace(XYZ normal, params XYZ[] corners)
+        {
+            FaceNormal = normal;
+            Loops.Add(new CurveLoop(corners.Select((c, i) => (Curve)Line.CreateBound(c, corners[(i + 1) % corners.Length]))));
+        }
+
+        public XYZ FaceNormal { get; }
+    }
+
+    public class CurveLoop : IEnumerable<Curve>
+    {
+        private readonly List<Curve> m_Curves;
+
+        internal CurveLoop(IEnumerable<Curve> curves) { m_Curves = curves.ToList(); }
+
+        public IEnumerator<Curve> GetEnumerator() => m_Curves.GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 }

@@ -83,6 +83,8 @@ namespace Autodesk.Revit.DB
         /// <summary>Family parameters of a family (name to DisplayUnitType), seen through EditFamily.</summary>
         public Dictionary<string, string> FamilyParams;
         public List<ParamData> Params;
+        /// <summary>Extensible-storage entities: schema GUID to field values.</summary>
+        public Dictionary<string, Dictionary<string, string>> Entities;
     }
 
     internal class ParamData

@@ -17,10 +17,8 @@ using System.Collections.Generic;
 using QUAVADOR.RevitUtils.Extends;
 using QUAVADOR.RALVANO.FileStream.DataOperate;
 using QUAVADOR.RALVANO.WinView.CommunicateView;
-using QUAVADOR.RevitUtils.WPFUtils;
 using QUAVADOR.DotNetUtils;
 using QUAVADOR.RALVANO.FileStream.Db;
-using QUAVADOR.RevitUtils.RevitIfcExtends;
 using PELTAVAN.Revit.SweepIntersect;
 using Logger = QUAVADOR.DotNetUtils.Logger;
 

@@ -7,7 +7,6 @@ using QUAVADOR.DotNetUtils;
 using QUAVADOR.DotNetUtils.Extend;
 using QUAVADOR.RALVANO.FileStream;
 using QUAVADOR.RevitUtils.ExtendInterface;
-using QUAVADOR.RevitUtils.Ribbon;
 using QUAVADOR.RevitUtils.Version;
 using QUAVADOR.PELTAVANRevit.ElementFilter;
 using Newtonsoft.Json;

@@ -3,7 +3,6 @@ using QUAVADOR.DotNetUtils.Extend;
 using QUAVADOR.RALVANO.FileStream;
 using QUAVADOR.RALVANO.RequestData;
 using QUAVADOR.RALVANO.Tools;
-using QUAVADOR.RevitUtils.Sync;
 //修改图纸版本参数
 namespace QUAVADOR.RALVANO.JsonConvert
 {

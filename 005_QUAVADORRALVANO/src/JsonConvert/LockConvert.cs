@@ -6,7 +6,6 @@ using QUAVADOR.RALVANO.Model;
 using QUAVADOR.RALVANO.Model.CommonPRJ;
 using QUAVADOR.RALVANO.RequestData;
 using QUAVADOR.RALVANO.Tools;
-using QUAVADOR.RevitUtils.Sync;
 
 namespace QUAVADOR.RALVANO.JsonConvert
 {

@@ -10,7 +10,6 @@ using QUAVADOR.RALVANO.RequestData;
 using QUAVADOR.RALVANO.Tools;
 using QUAVADOR.RevitUtils;
 using QUAVADOR.RevitUtils.MEP;
-using QUAVADOR.RevitUtils.Sync;
 using PELTAVAN.Revit.MEP.EquipmentFM;
 using System;
 using System.Collections.Generic;

@@ -12,7 +12,6 @@ using QUAVADOR.RALVANO.ToolsData.CheckBase;
 using QUAVADOR.RALVANO.ToolsData.ModeCheck;
 using NPOI.SS.UserModel;
 using QUAVADOR.DotNetUtils.Others;
-using QUAVADOR.RevitUtils.Extend;
 using ArxOne.MrAdvice.Advice;
 
 namespace QUAVADOR.RALVANO.ToolsData.DataCheck

@@ -6,7 +6,6 @@ using QUAVADOR.RALVANO.Model;
 using QUAVADOR.RALVANO.ToolsData.CheckBase;
 using QUAVADOR.RALVANO.ToolsData.ModeCheck;
 using QUAVADOR.RALVANO.Tools;
-using QUAVADOR.RevitUtils.CMP;
 using QUAVADOR.RevitUtils.Extends;
 using QUAVADOR.RevitUtils.MEP;
 using System;

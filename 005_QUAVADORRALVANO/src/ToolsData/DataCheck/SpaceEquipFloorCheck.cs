@@ -11,7 +11,6 @@ using QUAVADOR.RALVANO.Property;
 using QUAVADOR.RALVANO.RequestData;
 using QUAVADOR.RALVANO.ToolsData.CheckBase;
 using QUAVADOR.RALVANO.ToolsData.ModeCheck;
-using QUAVADOR.RevitUtils.CMP;
 using QUAVADOR.RevitUtils.Extends;
 using QUAVADOR.RevitUtils.MEP;
 using System;

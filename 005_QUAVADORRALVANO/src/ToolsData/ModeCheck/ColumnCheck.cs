@@ -3,7 +3,6 @@ using QUAVADOR.RALVANO.DataArrange;
 using QUAVADOR.RALVANO.Properties;
 using QUAVADOR.RALVANO.Tools;
 using QUAVADOR.RALVANO.ToolsData.CheckBase;
-using QUAVADOR.RevitUtils.Base;
 using QUAVADOR.RevitUtils.Extends;
 using Newtonsoft.Json;
 using System;

@@ -2,7 +2,6 @@ using QUAVADOR.DotNetUtils.Extend;
 using QUAVADOR.DotNetUtils.Others;
 using QUAVADOR.RALVANO.Properties;
 using QUAVADOR.RALVANO.ToolsData.CheckBase;
-using QUAVADOR.RevitUtils.Base;
 using Newtonsoft.Json;
 using System;
 using NPOI.SS.UserModel;

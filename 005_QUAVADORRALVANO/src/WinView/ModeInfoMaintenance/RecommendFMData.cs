@@ -10,7 +10,6 @@ using QUAVADOR.RALVANO.Model;
 using QUAVADOR.RALVANO.Tools;
 using QUAVADOR.RevitUtils.Extends;
 using QUAVADOR.RevitUtils.MEP;
-using QUAVADOR.RevitUtils.MEP.MEPCommon;
 // ReSharper disable MergeCastWithTypeCheck
 // ReSharper disable MergeConditionalExpression
 // ReSharper disable InvertIf
