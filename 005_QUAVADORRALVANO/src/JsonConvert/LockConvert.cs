@@ -5,7 +5,6 @@ using QUAVADOR.RALVANO.DataArrange;
 using QUAVADOR.RALVANO.Model;
 using QUAVADOR.RALVANO.RequestData;
 using QUAVADOR.RALVANO.Tools;
-using QUAVADOR.RevitUtils.Sync;
 
 namespace QUAVADOR.RALVANO.JsonConvert
 {

@@ -9,7 +9,6 @@ using QUAVADOR.RALVANO.Model;
 using QUAVADOR.RALVANO.RequestData;
 using QUAVADOR.RALVANO.ToolsData.CheckBase;
 using QUAVADOR.RALVANO.ToolsData.ModeCheck;
-using QUAVADOR.RevitUtils.CMP;
 using QUAVADOR.RevitUtils.Extends;
 using QUAVADOR.RevitUtils.MEP;
 using System;

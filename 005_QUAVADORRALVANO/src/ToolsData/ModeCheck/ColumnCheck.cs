@@ -2,7 +2,6 @@ using QUAVADOR.DotNetUtils.Others;
 using QUAVADOR.RALVANO.DataArrange;
 using QUAVADOR.RALVANO.Tools;
 using QUAVADOR.RALVANO.ToolsData.CheckBase;
-using QUAVADOR.RevitUtils.Base;
 using QUAVADOR.RevitUtils.Extends;
 using Newtonsoft.Json;
 using System;
