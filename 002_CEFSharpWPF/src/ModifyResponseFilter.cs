@@ -68,10 +68,10 @@ namespace CEFSharpWPF
 
                 dataOutWritten = ret;
 
-                // Done is returned after any chunk is written.
+                // NeedMoreData is returned while replacement bytes remain; Done after the last chunk.
                 if (ret > 0)
                 {
-                    return FilterStatus.Done;
+                    return r.BaseStream.Position < r.BaseStream.Length ? FilterStatus.NeedMoreData : FilterStatus.Done;
                 }
             }
             catch (Exception)
