@@ -4,11 +4,7 @@ using QUAVADOR.RALVANO.DataArrange;
 using Newtonsoft.Json.Linq;
 using QUAVADOR.RALVANO.RequestData;
 using QUAVADOR.RALVANO.Common;
-using QUAVADOR.RALVANO.Common.Manage;
-using QUAVADOR.RALVANO.Model.Manage;
 using QUAVADOR.Models;
-using QUAVADOR.Models.Converts.RALVANO;
-using QUAVADOR.Models.Converts;
 
 namespace QUAVADOR.RALVANO.RequestData
 {

@@ -9,11 +9,7 @@ using QUAVADOR.RALVANO.RequestData;
 using QUAVADOR.RALVANO.Common;
 using System.Text.RegularExpressions;
 using QUAVADOR.DotNetUtils.Extend;
-using QUAVADOR.RALVANO.Common.Manage;
-using QUAVADOR.RALVANO.Model.Manage;
 using QUAVADOR.Models;
-using QUAVADOR.Models.Converts.RALVANO;
-using QUAVADOR.Models.Converts;
 
 namespace QUAVADOR.RALVANO.RequestData
 {

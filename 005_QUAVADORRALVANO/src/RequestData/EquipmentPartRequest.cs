@@ -1,13 +1,8 @@
-using Revit.SDK.Samples.HOOPSConverter.CS;
 using QUAVADOR.DotNetUtils.Http;
 using QUAVADOR.RALVANO.Common;
-using QUAVADOR.RALVANO.Common.Manage;
 using Newtonsoft.Json.Linq;
 using QUAVADOR.DotNetUtils;
-using QUAVADOR.RALVANO.ViewModel;
 using QUAVADOR.Models;
-using QUAVADOR.Models.Converts.RALVANO;
-using QUAVADOR.Models.Converts;
 
 namespace QUAVADOR.RALVANO.RequestData
 {
