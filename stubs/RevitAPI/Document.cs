@@ -11,7 +11,7 @@ using Newtonsoft.Json.Linq;
 
 namespace Autodesk.Revit.DB
 {
-    public class Document
+    public partial class Document
     {
         private readonly SortedDictionary<int, Element> m_Elements = new SortedDictionary<int, Element>();
         private readonly ModelData m_Model;
@@ -310,7 +310,7 @@ namespace Autodesk.Revit.Creation
 {
     using Autodesk.Revit.DB;
 
-    public class Document
+    public partial class Document
     {
         private readonly DB.Document m_Document;
 

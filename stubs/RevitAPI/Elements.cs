@@ -53,6 +53,7 @@ namespace Autodesk.Revit.DB
             typeof(Grid), typeof(View), typeof(ViewPlan), typeof(CurveElement), typeof(ModelCurve), typeof(ModelLine),
             typeof(MEPSystem), typeof(MechanicalSystem), typeof(MEPSystemType), typeof(MechanicalSystemType),
             typeof(PipingSystemType), typeof(CableTrayType), typeof(Pipe),
+            typeof(SketchPlane),
         };
 
         internal static Element Create(ElementData data, Document doc)
