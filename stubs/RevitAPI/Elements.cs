@@ -54,6 +54,7 @@ namespace Autodesk.Revit.DB
             typeof(MEPSystem), typeof(MechanicalSystem), typeof(MEPSystemType), typeof(MechanicalSystemType),
             typeof(PipingSystemType), typeof(CableTrayType), typeof(Pipe), typeof(RevitLinkInstance),
             typeof(ExtensibleStorage.DataStorage),
+            typeof(SketchPlane),
         };
 
         internal static Element Create(ElementData data, Document doc)
