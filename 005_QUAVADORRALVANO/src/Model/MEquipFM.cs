@@ -3,7 +3,7 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using QUAVADOR.DotNetUtils.Others;
 using QUAVADOR.RALVANO.Common;
-using QUAVADOR.RevitUtils;
+using QUAVADOR.DotNetUtils.WPF;
 using CEFSharpWpf;
 
 namespace QUAVADOR.RALVANO.Model
