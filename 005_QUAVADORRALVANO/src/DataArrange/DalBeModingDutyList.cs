@@ -8,7 +8,6 @@ using Autodesk.Revit.DB.Architecture;
 using QUAVADOR.RevitUtils.Extends;
 using System.Windows;
 using System.IO.Compression;
-using QUAVADOR.RevitUtils.Extends.GeometryUtilityExt;
 using QUAVADOR.RALVANO.Common;
 using QUAVADOR.RALVANO.RequestData;
 using QUAVADOR.DotNetUtils;

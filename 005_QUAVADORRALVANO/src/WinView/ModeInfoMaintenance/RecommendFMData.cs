@@ -7,8 +7,6 @@ using QUAVADOR.RALVANO.DataArrange;
 using QUAVADOR.RALVANO.Model;
 using QUAVADOR.RALVANO.Tools;
 using QUAVADOR.RevitUtils.Extends;
-using QUAVADOR.RevitUtils.MEP;
-using QUAVADOR.RevitUtils.MEP.MEPCommon;
 // ReSharper disable MergeCastWithTypeCheck
 // ReSharper disable MergeConditionalExpression
 // ReSharper disable InvertIf
