@@ -15,9 +15,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Collections.Generic;
 using QUAVADOR.RevitUtils.Extends;
-using QUAVADOR.RevitUtils.WPFUtils;
 using QUAVADOR.DotNetUtils;
-using QUAVADOR.RevitUtils.RevitIfcExtends;
 using Logger = QUAVADOR.DotNetUtils.Logger;
 
 namespace QUAVADOR.RALVANO.DataArrange
