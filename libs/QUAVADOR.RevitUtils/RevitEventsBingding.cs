@@ -64,7 +64,7 @@ namespace QUAVADOR.RevitUtils
         {
             var self = typeof(RevitEventsBingding).Assembly;
             var folder = Path.GetDirectoryName(self.Location);
-            foreach (var file in Directory.GetFiles(folder, "*.dll").OrderBy(f => f, StringComparer.OrdinalIgnoreCase))
+            foreach (var file in Directory.GetFiles(folder, "*.dll").Concat(Directory.GetFiles(folder, "*.exe")).OrderBy(f => f, StringComparer.OrdinalIgnoreCase))
             {
                 Assembly assembly;
                 try
