@@ -79,7 +79,10 @@ namespace QUAVADOR.RALVANO.Model
             set { m_UserControlDown = value; }
         }
 
-        protected virtual UserControl CreateUserControlUp()
+        /// <summary>
+        /// The upper panel; object so that the model's virtual methods name no WPF type.
+        /// </summary>
+        protected virtual object CreateUserControlUp()
         {
             return new UserControl();
         }

@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
-using System.Windows.Controls;
 using Newtonsoft.Json.Linq;
 using QUAVADOR.DotNetUtils.Extend;
 using QUAVADOR.DotNetUtils.Others;
@@ -92,7 +91,7 @@ namespace QUAVADOR.RALVANO.Model
             get { return LockConvert.QueryFloorLockState(Id); }
         }
 
-        protected override UserControl CreateUserControlUp()
+        protected override object CreateUserControlUp()
         {
             return new UcMFMFloorUp();
         }

@@ -1,0 +1,80 @@
+using System;
+using System.IO;
+using System.Reflection;
+using QUAVADOR.RALVANO.Common;
+using QUAVADOR.RALVANO.FileStream;
+using QUAVADOR.RALVANO.JsonConvert;
+using QUAVADOR.RALVANO.Model;
+using QUAVADOR.RALVANO.RequestData;
+using RALVANO.Server;
+using Xunit;
+
+// The program keeps its state in statics and user folders: its tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace RALVANO.Tests.Jobs
+{
+    /// <summary>
+    /// One run of the program against the backend replacement on a free loopback port: user folders
+    /// in a temporary folder, the hosts pointed at the server, the project's work folder holding the
+    /// floor model, and the user signed in with the project chosen.
+    /// </summary>
+    public class RalvanoFixture : IDisposable
+    {
+        public const string ProjectId = "Pj1101010001";
+        public const string BuildingId = "Bd1101010001001";
+        public const string FloorId = "Fl1101010001001001";
+        public const string Phone = "13800000000";
+
+        public static readonly string DataDir = Path.Combine(Path.GetDirectoryName(typeof(RalvanoFixture).Assembly.Location), "RALVANO", "Data");
+
+        public RalvanoFixture()
+        {
+            Root = Path.Combine(Path.GetTempPath(), "ralvano-" + Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(Root, "data"));
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Root, "config"));
+            Environment.SetEnvironmentVariable("ALIYUN_OSS_LOCAL_DIR", Path.Combine(Root, "oss"));
+            DialogAnswerer.Start();
+
+            Server = new BackendServer(BackendServer.FreePort(), Path.Combine(DataDir, "seed.json"));
+            Server.Start();
+            typeof(RALVANOConst).Assembly.GetType("QUAVADOR.RALVANO.App").GetMethod("InitApp").Invoke(null, null);
+            foreach (var host in new[] { "DataPlatformLocalHost", "SaasLocalHost", "ImageServiceLocalHost", "Html5DetailLocalHost", "Html5ImageLocalHost", "Html5ScanLocalHost", "GplotViewHost" })
+                ProjectDirOperate.SaveConfigureInfo(host, Server.BaseUrl);
+            ProjectDirOperate.SaveConfigureInfo("GoodHandLocalHost", Server.BaseUrl + "godhand/");
+            ProjectDirOperate.SaveConfigureInfo("ScanBuildingLocalHost", Server.BaseUrl + "ScanBuilding/");
+
+            WorkDir = Path.Combine(Root, "work");
+            ProjectDirOperate.SaveProjectDir(ProjectId, WorkDir);
+
+            // Sign in as the program's login window does, and choose the project.
+            string msg = null;
+            Assert.True(LoginRequest.SendIdentifyingCode(Phone, ref msg), msg);
+            var login = LoginRequest.Login(Phone, Server.CodeFor(Phone));
+            RALVANOControl.ManageInfo = LoginRequest.GetManageInfo(login);
+            RALVANOControl.ProjectCur = LoginRequest.GetProjects(login).Find(p => p.Id == ProjectId);
+            ProjectDirOperate.LocalizeCurProject();
+
+            FloorPath = Path.Combine(WorkDir, ProjectId, BuildingId, FloorId + ".rvt");
+            Directory.CreateDirectory(Path.GetDirectoryName(FloorPath));
+            File.Copy(Path.Combine(DataDir, FloorId + ".rvt"), FloorPath, true);
+        }
+
+        public BackendServer Server { get; }
+        public string Root { get; }
+        public string WorkDir { get; }
+        public string FloorPath { get; }
+
+        /// <summary>The manifest beside the program, as Revit finds it.</summary>
+        public string Manifest => Path.Combine(Path.GetDirectoryName(typeof(RALVANOConst).Assembly.Location), "QUAVADOR.RALVANO.addin");
+
+        public void Dispose()
+        {
+            Server.Stop();
+            try { Directory.Delete(Root, true); } catch (IOException) { }
+        }
+    }
+
+    [CollectionDefinition("RALVANO")]
+    public class RalvanoCollection : ICollectionFixture<RalvanoFixture> { }
+}
