@@ -77,13 +77,23 @@ namespace QUAVADOR.RevitUtils
                     continue;
                 }
                 if (assembly == self || assembly.GetReferencedAssemblies().All(n => n.Name != self.GetName().Name)) continue;
-                foreach (var type in LoadableTypes(assembly))
-                {
-                    if (type.IsClass && !type.IsAbstract && type.IsPublic && type.GetConstructor(Type.EmptyTypes) != null
-                        && (typeof(IDocumentSaved).IsAssignableFrom(type) || typeof(IDocumentChanged).IsAssignableFrom(type)
-                            || typeof(UpdaterRegister).IsAssignableFrom(type)))
-                        yield return type;
-                }
+                foreach (var type in LoadableTypes(assembly).Where(IsHandler))
+                    yield return type;
+            }
+        }
+
+        private static bool IsHandler(Type type)
+        {
+            try
+            {
+                return type.IsClass && !type.IsAbstract && type.IsPublic && type.GetConstructor(Type.EmptyTypes) != null
+                    && (typeof(IDocumentSaved).IsAssignableFrom(type) || typeof(IDocumentChanged).IsAssignableFrom(type)
+                        || typeof(UpdaterRegister).IsAssignableFrom(type));
+            }
+            catch (TypeLoadException)
+            {
+                // A type whose base is missing here (e.g. a WPF window under Mono) is no handler.
+                return false;
             }
         }
 

@@ -41,6 +41,10 @@ namespace RALVANO.Tests.Jobs
             }
         }
 
+        /// <summary>A field of Mono's message box form.</summary>
+        static object Field(Form form, string name) =>
+            form.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(form);
+
         static void Watch()
         {
             var answered = new HashSet<Form>();
@@ -53,12 +57,12 @@ namespace RALVANO.Tests.Jobs
                 foreach (var form in forms.Where(f => f.Modal && !answered.Contains(f)))
                 {
                     answered.Add(form);
-                    var text = form.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(form) as string ?? form.Text;
+                    var text = Field(form, "msgbox_text") as string ?? form.Text;
                     lock (s_Shown) s_Shown.Add(text);
-                    var buttons = form.Controls.OfType<Button>().Select(b => b.DialogResult).ToList();
+                    var buttons = Field(form, "msgbox_buttons") as MessageBoxButtons? ?? MessageBoxButtons.OK;
                     DialogResult answer;
                     if (!s_Answers.TryDequeue(out answer))
-                        answer = buttons.Contains(DialogResult.Yes) ? DialogResult.Yes : DialogResult.OK;
+                        answer = buttons == MessageBoxButtons.YesNo || buttons == MessageBoxButtons.YesNoCancel ? DialogResult.Yes : DialogResult.OK;
                     form.BeginInvoke(new Action(() => form.DialogResult = answer));
                 }
             }

@@ -1,6 +1,10 @@
 using System;
 using System.IO;
 using System.Reflection;
+using Autodesk.Revit.ApplicationServices;
+using Autodesk.Revit.UI;
+using QUAVADOR.RALVANO.DataArrange;
+using QUAVADOR.RevitUtils.Extends;
 using QUAVADOR.RALVANO.Common;
 using QUAVADOR.RALVANO.FileStream;
 using QUAVADOR.RALVANO.JsonConvert;
@@ -67,6 +71,22 @@ namespace RALVANO.Tests.Jobs
 
         /// <summary>The manifest beside the program, as Revit finds it.</summary>
         public string Manifest => Path.Combine(Path.GetDirectoryName(typeof(RALVANOConst).Assembly.Location), "QUAVADOR.RALVANO.addin");
+
+        /// <summary>Runs a command of the manifest on the floor model, as Revit does (RevitHost).</summary>
+        public Result RunCommand(string command, out string message)
+        {
+            return global::RevitHost.Program.Run(Manifest, FloorPath, command, out message);
+        }
+
+        /// <summary>
+        /// The floor-upload core on the floor model, outside Revit's command context: brings the
+        /// cloud's records of the floor in line with the model.
+        /// </summary>
+        public void Upload()
+        {
+            ExternalDataWrapper.Current = new ExternalDataWrapper(new UIApplication(new Application()));
+            DalUploadFloor.UploadDataOperate(DalProjectTree.GetFloorByFloorId(FloorId));
+        }
 
         public void Dispose()
         {

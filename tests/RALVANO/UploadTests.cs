@@ -1,10 +1,9 @@
 using System.Linq;
-using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.UI;
-using Newtonsoft.Json.Linq;
 using QUAVADOR.RALVANO.DataArrange;
+using Newtonsoft.Json.Linq;
 using QUAVADOR.RALVANO.RequestData;
-using QUAVADOR.RevitUtils.Extends;
+using QUAVADOR.RALVANO.Common;
 using Xunit;
 
 namespace RALVANO.Tests.Jobs
@@ -17,22 +16,31 @@ namespace RALVANO.Tests.Jobs
         public UploadTests(RalvanoFixture fixture)
         {
             m_Fixture = fixture;
-            ExternalDataWrapper.Current = new ExternalDataWrapper(new UIApplication(new Application()));
         }
 
         [Fact]
         public void FloorUploadSendsTheModelsEquipmentPartsAndSpaces()
         {
-            var floor = DalProjectTree.GetFloorByFloorId(RalvanoFixture.FloorId);
-            DalUploadFloor.UploadDataOperate(floor);
+            m_Fixture.Upload();
 
-            var dialogs = string.Join(" // ", DialogAnswerer.Take());
             var cloud = DalCommon.GetRALVANODatas(RalvanoFixture.FloorId);
             var bimIds = cloud.Select(o => (string)o["infos"]["BIMID"]).ToList();
-            Assert.True(bimIds.Contains(RalvanoFixture.FloorId + ":32"), dialogs);
+            Assert.Contains(RalvanoFixture.FloorId + ":32", bimIds);
             Assert.Contains(RalvanoFixture.FloorId + ":35", bimIds);
             Assert.Contains(RalvanoFixture.FloorId + ":20", bimIds);
             Assert.Equal(5, cloud.Count);
+        }
+
+        [Fact]
+        public void EquipInFloorCheckRelatesEveryDutyToItsFloor()
+        {
+            m_Fixture.Upload();
+            string message;
+            Assert.Equal(Result.Succeeded, m_Fixture.RunCommand("CheckEquipinFloorCommand", out message));
+            var equipId = DalCommon.QueryDutyIdByBIMID(RalvanoFixture.FloorId + ":32");
+            var graphId = RelationRequest.GetCurrentGraphId(RelationConst.EquipinFloorGraphId);
+            var relations = JObject.Parse(RelationRequest.QueryRelation(graphId, equipId, null, RelationConst.EquipinFloorRelationType));
+            Assert.Equal(RalvanoFixture.FloorId, (string)relations["Content"].Single()["to_id"]);
         }
     }
 }
