@@ -66,7 +66,7 @@ namespace QUAVADOR.RALVANO.ToolsData
         static void RebuildCloudData(CalcContext delcontext, CalcContext addContext)
         {
             // Deletions are uploaded before additions.
-            delcontext.SetState(QUAVADOR.DotNetUtils.Logger.DocumentChangedOperator.Del);
+            delcontext.SetState(QUAVADOR.DotNetUtils.Logger.DocumentChangedOperator.Delete);
             delcontext.Upload();
             addContext.SetState(QUAVADOR.DotNetUtils.Logger.DocumentChangedOperator.Add);
             addContext.Upload();

@@ -50,7 +50,7 @@ namespace QUAVADOR.RALVANO.ToolsData
         }
 
         /// <summary>
-        /// Only records with a BIM id whose element still exists in the model are marked Correct
+        /// Only records with a BIM id whose element still exists in the model are marked Update
         /// and added; the rest are left as stored in the cloud.
         /// </summary>
         static CalcContext Check(MFloor floor)
@@ -72,7 +72,7 @@ namespace QUAVADOR.RALVANO.ToolsData
                     var el = doc.GetElement(id);
                     if (el == null)//如果文档中已删除,依然是以数据库显示
                         continue;
-                    data.Operator = DocumentChangedOperator.Correct;
+                    data.Operator = DocumentChangedOperator.Update;
                     // false is passed through unchanged to ReadRevitParamter; its meaning is
                     // defined there.
                     data.ReadRevitParamter(el, false);
