@@ -38,11 +38,9 @@ namespace QUAVADOR.RALVANO
             try
             {
                 string ddlFileName = fileName.GetFileName();
-                // DeleteFiles tests the key as a path as given, relative to the working directory
-                // and not LogDirectory, so this returns true only if that path existed and was
-                // deleted.
+                // True only if the log existed in LogDirectory and was deleted.
                 var logKey = CreateLogFileKey(ddlFileName);
-                var dellist = DeleteFiles(new List<string> { logKey }) ?? new List<string>();
+                var dellist = DeleteFiles(new List<string> { Path.Combine(LogDirectory, logKey) }) ?? new List<string>();
                 return (1 == dellist.Count);
             }
             catch (System.Exception)

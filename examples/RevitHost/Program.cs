@@ -2,6 +2,7 @@
 // its application entries, opens a model file as the active document, runs the named command
 // and prints its Result and message.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -31,25 +32,44 @@ namespace RevitHost
 
         /// <summary>
         /// Starts the manifest's applications, opens the model and runs the command whose class name
-        /// (full or short) is given; events raised by the command run before it returns.
+        /// (full or short) is given; events raised by the command run before it returns, then the
+        /// applications are shut down.
         /// </summary>
         public static Result Run(string manifest, string model, string command, out string message)
         {
             var folder = Path.GetDirectoryName(Path.GetFullPath(manifest));
             var addIns = XDocument.Load(manifest).Root.Elements("AddIn").ToList();
             var uiapp = new UIApplication(new Application());
-            foreach (var entry in addIns.Where(a => (string)a.Attribute("Type") == "Application"))
-            {
-                uiapp.Application.ActiveAddInId = new AddInId(new Guid((string)entry.Element("AddInId")));
-                ((IExternalApplication)Create(folder, entry)).OnStartup(new UIControlledApplication(uiapp));
-            }
+            var applications = Start(manifest, uiapp);
             uiapp.OpenAndActivateDocument(Path.GetFullPath(model));
             var commandEntry = addIns.First(a => (string)a.Attribute("Type") == "Command"
                 && new[] { command, "." + command }.Any(n => ((string)a.Element("FullClassName")).EndsWith(n)));
             message = "";
             var result = ((IExternalCommand)Create(folder, commandEntry)).Execute(new ExternalCommandData(uiapp), ref message, new ElementSet());
             uiapp.Idle();
+            Stop(uiapp, applications);
             return result;
+        }
+
+        /// <summary>Revit's start-up: starts the manifest's application entries on the UIApplication.</summary>
+        public static List<IExternalApplication> Start(string manifest, UIApplication uiapp)
+        {
+            var folder = Path.GetDirectoryName(Path.GetFullPath(manifest));
+            var applications = new List<IExternalApplication>();
+            foreach (var entry in XDocument.Load(manifest).Root.Elements("AddIn").Where(a => (string)a.Attribute("Type") == "Application"))
+            {
+                uiapp.Application.ActiveAddInId = new AddInId(new Guid((string)entry.Element("AddInId")));
+                var application = (IExternalApplication)Create(folder, entry);
+                application.OnStartup(new UIControlledApplication(uiapp));
+                applications.Add(application);
+            }
+            return applications;
+        }
+
+        /// <summary>Revit's exit: shuts the started applications down.</summary>
+        public static void Stop(UIApplication uiapp, List<IExternalApplication> applications)
+        {
+            applications.ForEach(a => a.OnShutdown(new UIControlledApplication(uiapp)));
         }
 
         static object Create(string folder, XElement entry)

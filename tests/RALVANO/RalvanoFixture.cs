@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using Autodesk.Revit.ApplicationServices;
+using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using QUAVADOR.RALVANO.DataArrange;
 using QUAVADOR.RevitUtils.Extends;
@@ -47,6 +49,9 @@ namespace RALVANO.Tests.Jobs
                 ProjectDirOperate.SaveConfigureInfo(host, Server.BaseUrl);
             ProjectDirOperate.SaveConfigureInfo("GoodHandLocalHost", Server.BaseUrl + "godhand/");
             ProjectDirOperate.SaveConfigureInfo("ScanBuildingLocalHost", Server.BaseUrl + "ScanBuilding/");
+            // The vendor library's hosts (Com.FirmLib.dll.config).
+            Com.FirmLib.Models.BllHttpSetting.Instance.Default.Host = Server.BaseUrl;
+            Com.FirmLib.Models.BllHttpSetting.Instance.Default.FileHost = Server.BaseUrl;
 
             WorkDir = Path.Combine(Root, "work");
             ProjectDirOperate.SaveProjectDir(ProjectId, WorkDir);
@@ -78,6 +83,9 @@ namespace RALVANO.Tests.Jobs
             return global::RevitHost.Program.Run(Manifest, FloorPath, command, out message);
         }
 
+        /// <summary>Revit started as RevitHost starts it, with the floor model open as the active document.</summary>
+        public RevitSession OpenFloor() => new RevitSession(Manifest, FloorPath);
+
         /// <summary>
         /// The floor-upload core on the floor model, outside Revit's command context: brings the
         /// cloud's records of the floor in line with the model.
@@ -92,6 +100,30 @@ namespace RALVANO.Tests.Jobs
         {
             Server.Stop();
             try { Directory.Delete(Root, true); } catch (IOException) { }
+        }
+    }
+
+    /// <summary>
+    /// Revit with the manifest's applications started (RevitHost's steps) and a model open as the
+    /// active document; disposing shuts the applications down (the model is left unsaved).
+    /// </summary>
+    public sealed class RevitSession : IDisposable
+    {
+        readonly List<IExternalApplication> m_Applications;
+
+        public RevitSession(string manifest, string model)
+        {
+            UiApp = new UIApplication(new Application());
+            m_Applications = global::RevitHost.Program.Start(manifest, UiApp);
+            Document = UiApp.OpenAndActivateDocument(model).Document;
+        }
+
+        public UIApplication UiApp { get; }
+        public Document Document { get; }
+
+        public void Dispose()
+        {
+            global::RevitHost.Program.Stop(UiApp, m_Applications);
         }
     }
 
