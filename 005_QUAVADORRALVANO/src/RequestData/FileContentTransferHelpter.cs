@@ -29,9 +29,10 @@ namespace QUAVADOR.RALVANO.RequestData
     {
         /// <summary>
         /// Shared by all download calls so that one progress window follows a batch of floors; it
-        /// is created on first use and reset to null when closed.
+        /// is created on first use and reset to null when closed. Held as dynamic so that the class
+        /// loads where the window type can't (WPF absent).
         /// </summary>
-        private static WinMFMDownloadProcress windown = null;
+        private static dynamic windown = null;
 
         /// <summary>
         /// 是否使用OSS
@@ -430,7 +431,8 @@ namespace QUAVADOR.RALVANO.RequestData
             return win;
         }
 
-        static WinMFMUploadProcress win = null;
+        // dynamic, as the download window above, so that the class loads where WPF is absent.
+        static dynamic win = null;
 
         public static void ShowUploadWindow(string floorName, string filePath, int count, int cur)
         {

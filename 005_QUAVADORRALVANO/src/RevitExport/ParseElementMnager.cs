@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 
 namespace QUAVADOR.RALVANO.RevitExport
@@ -31,7 +32,10 @@ namespace QUAVADOR.RALVANO.RevitExport
 
             //查找已实现接口的类型
             var assembly = Assembly.GetCallingAssembly();
-            var types = assembly.GetTypes();
+            Type[] types;
+            try { types = assembly.GetTypes(); }
+            // Types whose base types can't load here (WPF windows where WPF is absent) are no parsers.
+            catch (ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
             foreach (var type in types)
             {
                 //已实现

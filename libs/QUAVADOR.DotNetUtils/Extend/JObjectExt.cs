@@ -52,9 +52,13 @@ namespace QUAVADOR.DotNetUtils.Extend
             }
         }
 
+        /// <summary>
+        /// A platform object ({"id":..,"infos":{code:value}}) as T, whose properties are its info points;
+        /// an object without infos is read as it is.
+        /// </summary>
         public static T Create<T>(this JObject jObject)
         {
-            return jObject == null ? default(T) : jObject.ToObject<T>();
+            return jObject == null ? default(T) : ((jObject["infos"] as JObject) ?? jObject).ToObject<T>();
         }
     }
 }

@@ -227,7 +227,7 @@ namespace QUAVADOR.RALVANO.ToolsData.ModeCheck
                     var b = isRange ? "" : "底部";
                     // Builds the message from the failed parts: "bottom", "top", or "bottom and
                     // top".
-                    var t = isSandwish ? "" : isRange ? "和顶部" : "顶部";
+                    var t = isSandwish ? "" : isRange ? "顶部" : "和顶部";
                     result.RMessage = result.IsRight ? "" : $"构件范围不满足要求；请检查构件{b}{t}";
                 }
 
