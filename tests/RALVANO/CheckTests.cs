@@ -81,7 +81,7 @@ namespace RALVANO.Tests.Jobs
 
         static bool IsRed(IWorkbook book, ICell cell) => cell.CellStyle.GetFont(book).Color == HSSFColor.Red.Index;
 
-        static string DutyOf(int elementId) => DalCommon.QueryDutyIdByBIMID(RalvanoFixture.FloorId + ":" + elementId);
+        static string DutyOf(int elementId) => DalCommon.DownLoadCouldData(RalvanoFixture.FloorId).Single(t => t.BimID == RalvanoFixture.FloorId + ":" + elementId).Id;
 
         [Fact]
         public void ModeChecksReportTheFloorAndTheWallsThatMissTheRoofLevel()
