@@ -1,11 +1,7 @@
-using System;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Windows.Controls;
-using Newtonsoft.Json.Linq;
-using QUAVADOR.DotNetUtils.Extend;
-using QUAVADOR.DotNetUtils.WPF;
 using QUAVADOR.RALVANO.Common;
 
 namespace QUAVADOR.RALVANO.Model
@@ -13,9 +9,8 @@ namespace QUAVADOR.RALVANO.Model
     /// <summary>
     /// 项目、楼栋、楼层的公共部分：平台Id、本地路径、信息点和编辑面板
     /// </summary>
-    public abstract class MFileBase : BaseViewModelStub
+    public abstract class MFileBase : CloudDataBase
     {
-        private string m_Id;
         private bool m_State;
         private string m_PathDisplay;
         // Kept as object so that the model loads where no WPF is present; the panels are built
@@ -23,12 +18,6 @@ namespace QUAVADOR.RALVANO.Model
         private object m_UserControlUp;
         private object m_UserControlDown;
         private MFileBase m_Snapshot;
-
-        public string Id
-        {
-            get { return m_Id; }
-            set { m_Id = value; NotifyPropertyChanged(nameof(Id)); }
-        }
 
         /// <summary>
         /// 是否有未保存的修改
@@ -92,28 +81,7 @@ namespace QUAVADOR.RALVANO.Model
         /// </summary>
         public void SetJsonProperty(string infosJson)
         {
-            var infos = JObject.Parse(infosJson);
-            foreach (var property in InfoProperties())
-            {
-                var value = infos.GetValueEx(property.GetCustomAttributes(typeof(DescriptionAttribute), true).OfType<DescriptionAttribute>().First().Description);
-                if (value.IsNotNullEmpty())
-                    property.SetValue(this, Convert.ChangeType(value, property.PropertyType));
-            }
-        }
-
-        /// <summary>
-        /// 带Description的属性写成平台信息点{"KEY":[{"value":值}]}
-        /// </summary>
-        public JObject GetInfosJObject()
-        {
-            var infos = new JObject();
-            foreach (var property in InfoProperties())
-            {
-                var value = property.GetValue(this);
-                if (value != null && value.ToString() != "")
-                    infos.Add(property.GetCustomAttributes(typeof(DescriptionAttribute), true).OfType<DescriptionAttribute>().First().Description, CommonTool.GetPropertyJArray(value.ToString()));
-            }
-            return infos;
+            SetPropertyValue(infosJson);
         }
 
         private System.Collections.Generic.IEnumerable<System.Reflection.PropertyInfo> InfoProperties()
