@@ -5,6 +5,7 @@ using QUAVADOR.DotNetUtils.Others;
 using QUAVADOR.DotNetUtils.WPF;
 using QUAVADOR.RALVANO.DataArrange;
 using QUAVADOR.RALVANO.FileStream;
+using QUAVADOR.RALVANO.Gplot;
 using QUAVADOR.RALVANO.Model;
 using QUAVADOR.RALVANO.RequestData;
 
@@ -61,6 +62,8 @@ namespace QUAVADOR.RALVANO.WinView.Upload
                     if (!UploadFloor(floors[i], floors.Count, i + 1)) break;
                     successcount++;
                 }
+                var graphTypes = MTopologyGriphs.Where(t => t.IsUpload).Select(t => t.Name).ToList();
+                if (graphTypes.Count > 0) GplotFilesUpload.UploadGplotData(graphTypes);
             }
             catch (Exception e)
             {
