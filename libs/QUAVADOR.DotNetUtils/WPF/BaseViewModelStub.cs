@@ -106,7 +106,7 @@ namespace QUAVADOR.DotNetUtils.WPF
                 m_CanExecute = target.GetType().GetMethod("Can" + execute.Name, new[] { typeof(object) });
             }
 
-            public event EventHandler CanExecuteChanged { add { } remove { } }
+            public event EventHandler CanExecuteChanged { add { CommandManager.RequerySuggested += value; } remove { CommandManager.RequerySuggested -= value; } }
             public bool CanExecute(object parameter) => m_CanExecute == null || (bool)m_CanExecute.Invoke(m_Target, new[] { parameter });
             public void Execute(object parameter) => m_Execute.Invoke(m_Target, new[] { parameter });
         }
