@@ -1,6 +1,6 @@
 // Stands in for the CefSharp browser control (CefSharp is not served here). No browser engine runs:
 // the control keeps its address, handlers and registered script objects, becomes initialized when it
-// is first loaded into a window or told to Load, and sends pop-up requests through LifeSpanHandler.
+// is first loaded into a window or told to Load.
 using System;
 using System.Collections.Generic;
 using System.Windows;
@@ -48,19 +48,6 @@ namespace CefSharp.Wpf
         /// <summary>No script engine runs here, so the script is not run.</summary>
         public void ExecuteScriptAsync(string script)
         {
-        }
-
-        /// <summary>
-        /// A page asks to open targetUrl in a new window: LifeSpanHandler may take the request,
-        /// otherwise a new window with its own browser opens at that address.
-        /// </summary>
-        public void RequestPopup(string targetUrl)
-        {
-            if (LifeSpanHandler != null && LifeSpanHandler.OnBeforePopup(this, targetUrl))
-                return;
-            var popup = new ChromiumWebBrowser();
-            popup.Load(targetUrl);
-            new Window { Title = targetUrl, Content = popup }.Show();
         }
     }
 }

@@ -194,14 +194,12 @@ namespace RALVANO.Server
                 // The key of file_get and the name of dict/query are part of the path.
                 foreach (var head in new[] { "image-service/common/file_get", "dict/query" })
                     if (Route.StartsWith(head + "/")) { Tail = Path.Substring(Path.IndexOf(head + "/") + head.Length + 1); Route = head; }
-                ContentType = r.ContentType;
                 using (var m = new MemoryStream()) { r.InputStream.CopyTo(m); Bytes = m.ToArray(); }
             }
 
             public string Path { get; }
             public string Route { get; }
             public string Tail { get; }
-            public string ContentType { get; }
             public byte[] Bytes { get; }
             public Dictionary<string, string> Query { get; } = new Dictionary<string, string>();
             public string Q(string key) => Query.TryGetValue(key, out var v) ? v : null;

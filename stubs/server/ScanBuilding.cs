@@ -9,13 +9,12 @@ namespace RALVANO.Server
 {
     public partial class BackendServer
     {
-        readonly Dictionary<string, JObject> m_SbProjects = new Dictionary<string, JObject>();
         readonly List<JObject> m_Points = new List<JObject>();
         readonly Dictionary<string, JObject> m_Fms = new Dictionary<string, JObject>();
 
         IEnumerable<KeyValuePair<string, Func<Req, object>>> ScanBuildingRoutes() => new Dictionary<string, Func<Req, object>>
         {
-            ["service/project/create"] = r => { m_SbProjects[r.Project] = (JObject)r.Body["Project"]; return Ok(); },
+            ["service/project/create"] = r => Ok(),
             ["service/beacon/create"] = BeaconCreate,
             ["service/beacon/query"] = r => List(Beacons(r).Select(BeaconJson), "BeaconList"),
             ["service/beacon/delete"] = r => Delete(r.Body["BeaconList"] is JArray ids ? ids.Select(id => new JObject { ["id"] = id }) : null),

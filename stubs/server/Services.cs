@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Text;
 using Newtonsoft.Json.Linq;
 
 namespace RALVANO.Server
@@ -95,7 +94,7 @@ namespace RALVANO.Server
         {
             var key = q.Q("key");
             if (string.IsNullOrEmpty(key)) return Fail("key is missing");
-            m_Blobs[q.Q("systemId") + "|" + key] = FilePart(q);
+            m_Blobs[q.Q("systemId") + "|" + key] = q.Bytes;
             return Ok();
         }
 
@@ -103,38 +102,6 @@ namespace RALVANO.Server
 
         object DeleteBlobs(Req q) =>
             List((Strs(q.Body["keys"]) ?? new string[0]).Where(k => m_Blobs.Remove(q.Q("systemId") + "|" + k)).Select(k => (JToken)k).ToList());
-
-        /// <summary>The body, or for multipart/form-data the first part that carries a file.</summary>
-        static byte[] FilePart(Req q)
-        {
-            var ct = q.ContentType ?? "";
-            var i = ct.IndexOf("boundary=", StringComparison.OrdinalIgnoreCase);
-            if (!ct.StartsWith("multipart/form-data", StringComparison.OrdinalIgnoreCase) || i < 0) return q.Bytes;
-            var d = q.Bytes;
-            var mark = Encoding.ASCII.GetBytes("--" + ct.Substring(i + 9).Split(';')[0].Trim('"', ' '));
-            for (var pos = IndexOf(d, mark, 0); pos >= 0;)
-            {
-                var head = pos + mark.Length + 2;
-                var start = IndexOf(d, Encoding.ASCII.GetBytes("\r\n\r\n"), head);
-                var next = start < 0 ? -1 : IndexOf(d, mark, start + 4);
-                if (next < 0) break;
-                if (Encoding.UTF8.GetString(d, head, start - head).Contains("filename="))
-                    return d.Skip(start + 4).Take(next - 2 - (start + 4)).ToArray();
-                pos = next;
-            }
-            return q.Bytes;
-        }
-
-        static int IndexOf(byte[] hay, byte[] needle, int from)
-        {
-            for (var i = from; i <= hay.Length - needle.Length; i++)
-            {
-                var j = 0;
-                while (j < needle.Length && hay[i + j] == needle[j]) j++;
-                if (j == needle.Length) return i;
-            }
-            return -1;
-        }
 
         static JObject Old(bool ok, string message, params object[] pairs)
         {

@@ -66,11 +66,6 @@ namespace RALVANO.Tests.WelraTec
             Assert.Equal("1000", DigitCompute.PlusOne("999"));
             Assert.Equal("0124", DigitCompute.PlusOne("0123"));
             Assert.Equal("AB", DigitCompute.PlusOne("AB"));
-        }
-
-        [Fact]
-        public void PlusOneKeepsThePrefix()
-        {
             Assert.Equal("AB0100", DigitCompute.PlusOne("AB0099"));
         }
 

@@ -43,15 +43,10 @@ namespace RALVANO.Tests.WelraTec
             Assert.Equal(0, "9999999999".ToInt());
             Assert.True("True".ToBoolean());
             Assert.False("yes".ToBoolean());
+            Assert.False("untrue".ToBoolean());
             Assert.False(((string)null).ToBoolean());
             Assert.Equal("a".ToGuid(), "a".ToGuid());
             Assert.NotEqual("a".ToGuid(), "b".ToGuid());
-        }
-
-        [Fact]
-        public void TextThatOnlyContainsTrueIsFalse()
-        {
-            Assert.False("untrue".ToBoolean());
         }
 
         [Fact]
@@ -113,15 +108,9 @@ namespace RALVANO.Tests.WelraTec
             Assert.True(typeof(Leaf).IsBaseType(typeof(Mid)));
             Assert.False(typeof(Mid).IsBaseType(typeof(Leaf)));
             Assert.Equal(new[] { typeof(Leaf), typeof(Mid) }, typeof(Mid).GetSubTypes(GetType().Assembly).OrderBy(t => t.Name));
+            Assert.Equal(new[] { typeof(Leaf), typeof(Mid) }, typeof(Base<int>).GetSubTypes(new List<Assembly> { GetType().Assembly }).OrderBy(t => t.Name));
             Assert.True(typeof(Color).IsSystemBasicType());
             Assert.False(typeof(decimal).IsSystemBasicType());
-        }
-
-        [Fact]
-        public void SubTypesAcrossAssemblies()
-        {
-            var found = typeof(Base<int>).GetSubTypes(new List<Assembly> { GetType().Assembly });
-            Assert.Equal(new[] { typeof(Leaf), typeof(Mid) }, found.OrderBy(t => t.Name));
         }
 
         [Fact]
@@ -129,6 +118,7 @@ namespace RALVANO.Tests.WelraTec
         {
             Assert.Equal(@"E:\1\2\D", @"E:\1\A\B".CombineRelativePath(@"..\..\2\D"));
             Assert.Equal(@"E:\1\A\x", @"E:\1\A\".CombineRelativePath(@".\x"));
+            Assert.Equal(@"E:\A\x", @"E:\A".CombineRelativePath(@".\.\.\x"));
             Assert.ThrowsAny<Exception>(() => @"E:\A".CombineRelativePath(@"..\..\..\x"));
             var doc = new XmlDocument();
             doc.LoadXml("<a k=\"v\"/>");
@@ -140,12 +130,6 @@ namespace RALVANO.Tests.WelraTec
             Assert.NotSame(part, copy);
             Assert.Equal("c", copy.Code);
             Assert.Same(part.Parts, copy.Parts);
-        }
-
-        [Fact]
-        public void SingleDotSegmentsRemoveNothing()
-        {
-            Assert.Equal(@"E:\A\x", @"E:\A".CombineRelativePath(@".\.\.\x"));
         }
 
         [Fact]

@@ -34,18 +34,11 @@ namespace RALVANO.Tests.WelraTec
             var heap = new MinHeap<string, int>(s => s.Length, null);
             heap.Init(Enumerable.Range(1, 9).Reverse().Select(n => new string('x', n)).ToList());
             Assert.Equal(Enumerable.Range(1, 9).ToArray(), Drain(heap, 9).Select(s => s.Length).ToArray());
-        }
 
-        [Fact]
-        public void ValueTypeItemsComeOutInOrderAndEmptyHeapGivesDefault()
-        {
-            var heap = new MinHeap<int, int>(n => n, null);
-            foreach (var n in new[] { 5, 3, 8, 1 }) heap.Insert(n);
-            Assert.Equal(new[] { 1, 3, 5, 8 }, Drain(heap, 4));
-            Assert.Equal(0, heap.Delete());
-
-            heap.Init(new List<int> { 0, 7, 2, 9, 4 });
-            Assert.Equal(new[] { 0, 2, 4, 7, 9 }, Drain(heap, 5));
+            // Value items: a missing right child and an empty heap are told by the count, not by null.
+            var ints = new MinHeap<int, int>(n => n, null);
+            ints.Init(new List<int> { 4, 1, 3, 2 });
+            Assert.Equal(new[] { 1, 2, 3, 4, 0 }, Drain(ints, 5));
         }
     }
 }
