@@ -53,7 +53,7 @@ namespace RALVANO.Server
             var r = new Dictionary<string, Func<Req, object>>();
             foreach (var route in new[] { "equipment/create", "equipment/batch/create", "ispace/create", "ispace/batch/create", "floor/create", "component/create" })
                 r[route] = q => Create(q, Kinds[route.Split('/')[0]]);
-            r["equipment/delete"] = r["equipment/batch/delete"] = r["ispace/delete"] = r["ispace/batch/delete"] = r["floor/delete"] = Delete;
+            r["equipment/delete"] = r["equipment/batch/delete"] = r["ispace/delete"] = r["ispace/batch/delete"] = r["floor/delete"] = r["component/delete"] = Delete;
             r["object/query_by_info"] = r["fast/object/in_query"] = r["object/subset_query"] = Query;
             r["object/batch_query"] = q => List(Criteria(q.Body).Select(c => Find(S(c["id"]))).Where(o => o != null).Select(o => o.ToJson()));
             r["object/outside_query"] = Outside;
