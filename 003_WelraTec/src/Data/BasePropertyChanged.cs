@@ -37,6 +37,17 @@ namespace WelraTec.Data
         }
 
         /// <summary>
+        /// 反序列化时初始化错误属性集合
+        /// </summary>
+        /// <param name="context">流上下文</param>
+        [OnDeserializing]
+        private void OnDeserializing(StreamingContext context)
+        {
+            m_ErrorProperties = new List<string>();
+            ErrorProperties = new ReadOnlyCollection<string>(m_ErrorProperties);
+        }
+
+        /// <summary>
         /// 触发属性改变事件
         /// </summary>
         /// <param name="propertyName">属性名称</param>
@@ -107,8 +118,8 @@ namespace WelraTec.Data
         {
             get
             {
-                // A null list counts as valid. It occurs when DataContractSerializer builds the
-                // object without running the constructor. Only properties already checked through
+                // A null list counts as valid. The list is set both by the constructor and when
+                // DataContractSerializer builds the object. Only properties already checked through
                 // the indexer count here.
                 if (ErrorProperties != null && ErrorProperties.Count > 0)
                 {
