@@ -45,7 +45,7 @@ namespace WelraTec.Data
             {
                 return false;
             }
-            if (!Directory.Exists(dirName))
+            if (dirName.Length > 0 && !Directory.Exists(dirName))
             {
                 Directory.CreateDirectory(dirName);
             }
