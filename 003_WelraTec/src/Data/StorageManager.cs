@@ -48,6 +48,9 @@ namespace WelraTec.Data
         /// </summary>
         protected Dictionary<string, object> m_AbidingHistory;
         private readonly List<Type> m_RefTypes;
+        private readonly object m_SaveLock = new object();
+        private long m_SaveVersion;
+        private long m_WrittenVersion;
 
 		#region 构造函数
 		/// <summary>
@@ -112,8 +115,8 @@ namespace WelraTec.Data
             // The value is written to both stores so a temp lookup returns it without consulting
             // lasting data.
             m_AbidingHistory[key] = value;
-            // Each call queues a full rewrite of the file, so several quick saves produce several
-            // overlapping writes.
+            // Each call queues a full rewrite of the file; several quick saves produce several
+            // queued writes, and only the newest snapshot is kept.
             SaveData();
         }
 
@@ -150,16 +153,19 @@ namespace WelraTec.Data
         /// </summary>
         private void SaveData()
         {
-            // The serializer reads m_AbidingHistory on a pool thread while callers may still be
-            // modifying it.
+            // The serializer reads a copy of m_AbidingHistory taken on the calling thread.
+            Dictionary<string, object> snapshot = new Dictionary<string, object>(m_AbidingHistory);
+            long version = Interlocked.Increment(ref m_SaveVersion);
             WaitCallback callBack = state =>
             {
+                lock (m_SaveLock)
                 try
                 {
+                    if (version < m_WrittenVersion) return;
                     MemoryStream ms = new MemoryStream();
 
 					DataContractJsonSerializer ser = CreateSerializer() ;
-					ser.WriteObject(ms, m_AbidingHistory);
+					ser.WriteObject(ms, snapshot);
                     string filePath = m_FilePath;
                     string content = Encoding.UTF8.GetString(ms.ToArray());
                     string directoryName = Path.GetDirectoryName(filePath);
@@ -170,6 +176,7 @@ namespace WelraTec.Data
                     // The whole file is replaced each time; write and serialize errors are
                     // swallowed below, so failures go unreported.
                     File.WriteAllText(filePath, content, Encoding.UTF8);
+                    m_WrittenVersion = version;
                 }
                 catch (Exception)
                 {
