@@ -98,7 +98,7 @@ namespace WelraTec.Data
                 }
 
                 //null没有意义 不需要计算
-                if (value == null)
+                if (value == null && !this.IsLeaf)
                 {
                     //持久化
                     RaisePropertyChanged("IsChecked");
