@@ -66,6 +66,7 @@ namespace RALVANO.Tests.WelraTec
             Assert.False(new HttpResult { Result = "failed" }.IsOk());
             Assert.False(new HttpResult().IsOk());
             Assert.Equal("?", new QueryParameters().ToString());
+            Assert.Equal("?&a%26b=x%3Dy%20z", new QueryParameters { { "a&b", "x=y z" } }.ToString());
         }
     }
 }

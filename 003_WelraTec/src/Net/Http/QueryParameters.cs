@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Text;
 
@@ -39,7 +40,7 @@ namespace WelraTec.Net.Http
         {
             StringBuilder stringBuilder = new StringBuilder();
             foreach (KeyValuePair<string, string> keyValuePair in this)
-                stringBuilder.AppendFormat("&{0}={1}", keyValuePair.Key, keyValuePair.Value ?? string.Empty);
+                stringBuilder.AppendFormat("&{0}={1}", Uri.EscapeDataString(keyValuePair.Key), Uri.EscapeDataString(keyValuePair.Value ?? string.Empty));
 
             // The result starts with "?&" when there are parameters and is just "?" when there are
             // none.
