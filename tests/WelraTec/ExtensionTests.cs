@@ -130,6 +130,8 @@ namespace RALVANO.Tests.WelraTec
             Assert.NotSame(part, copy);
             Assert.Equal("c", copy.Code);
             Assert.Same(part.Parts, copy.Parts);
+            IList<int> list = new List<int> { 1 };
+            Assert.Equal(list, list.Clone());
         }
 
         [Fact]

@@ -14,7 +14,7 @@ namespace WelraTec.SystemExtensions
         /// <returns></returns>
         public static T Clone<T>(this T obj)
         {
-            var type = typeof(T);
+            var type = typeof(object);
             // MemberwiseClone copies fields one by one, so reference fields in the copy point to
             // the same objects as the original.
             var methodInfo = type.GetMethod("MemberwiseClone",
