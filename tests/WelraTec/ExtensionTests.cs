@@ -198,6 +198,10 @@ namespace RALVANO.Tests.WelraTec
             Part A(string inner) => new Part { Code = "c", Parts = new List<Part> { new Part { Code = inner } } };
             Assert.True(A("i").AdvancedEquals(A("i")));
             Assert.False(A("i").AdvancedEquals(A("j")));
+            // Every property is compared, Inner pointing back at its own part included.
+            Part Loop(string code) { var p = new Part { Code = code }; p.Inner = p; return p; }
+            Assert.True(Loop("c").AdvancedEquals(Loop("c"), new EqualitySetting()));
+            Assert.False(Loop("c").AdvancedEquals(Loop("d"), new EqualitySetting()));
         }
 
         [Fact]

@@ -75,6 +75,31 @@ namespace WelraTec.Tools
 
     public static class EqualityUtil
     {
+        [ThreadStatic]
+        static List<KeyValuePair<object, object>> inProgress;
+
+        private static bool CompareInProgress(object obj1, object obj2, Func<bool> compare)
+        {
+            if (inProgress == null)
+            {
+                inProgress = new List<KeyValuePair<object, object>>();
+            }
+            // A pair already being compared further up counts as equal here, so cycles end.
+            if (inProgress.Any(c => ReferenceEquals(c.Key, obj1) && ReferenceEquals(c.Value, obj2)))
+            {
+                return true;
+            }
+            inProgress.Add(new KeyValuePair<object, object>(obj1, obj2));
+            try
+            {
+                return compare();
+            }
+            finally
+            {
+                inProgress.RemoveAt(inProgress.Count - 1);
+            }
+        }
+
         /// <summary>
         /// Compares only properties marked with EqualOpAttribute, so a type with no such property
         /// equals any instance of the same type.
@@ -89,7 +114,7 @@ namespace WelraTec.Tools
 
         public static bool AdvancedEquals<T>(this T obj1, T obj2, EqualitySetting setting)
         {
-            return AdvancedEquals(obj1, obj2, setting, 1);
+            return CompareInProgress(obj1, obj2, () => AdvancedEquals(obj1, obj2, setting, 1));
         }
 
         static bool AdvancedEquals<T>(this T obj1, T obj2, EqualitySetting setting, int level)
@@ -165,7 +190,7 @@ namespace WelraTec.Tools
                         }
                         else
                         {//下钻，比较子项
-                            if (!valueObj1.AdvancedEquals(valueObj2, setting, level + 1))
+                            if (!CompareInProgress(valueObj1, valueObj2, () => valueObj1.AdvancedEquals(valueObj2, setting, level + 1)))
                             {
                                 return false;
                             }
