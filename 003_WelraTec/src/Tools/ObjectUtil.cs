@@ -62,6 +62,8 @@ namespace WelraTec.Tools
                         item = propInfo.GetValue(item, null);
                         foreach (string index in indexers)
                         {
+                            if (item == null)
+                                return null;
                             // A non-numeric index throws FormatException, which the catch passes
                             // on unchanged.
                             int indx = int.Parse(index);
