@@ -29,10 +29,9 @@ namespace WelraTec.Wpf.Controls
         }
 
         [AttachedPropertyBrowsableForType(typeof(Control))]
-        public static void SetValueAdapter(DependencyObject obj, string value)
+        public static void SetValueAdapter(DependencyObject obj, ElementValueProvider value)
         {
-            // The value is passed as string while the property type is ElementValueProvider, so a
-            // string is rejected by the property system.
+            // The value is passed as ElementValueProvider, the type the property is registered with.
             obj.SetValue(ValueAdapterProperty, value);
         }
         [AttachedPropertyBrowsableForType(typeof(Control))]
