@@ -244,6 +244,8 @@ namespace WelraTec.Wpf.Controls
         protected virtual void OnValueChanged(int oldValue, int newValue)
         {
             ValueToText(newValue);
+            if (!m_UiChanged)
+                SetTextBoxText(TextBox, this);
 
             RoutedPropertyChangedEventArgs<int> mvcea =
                 new RoutedPropertyChangedEventArgs<int>(oldValue, newValue);
