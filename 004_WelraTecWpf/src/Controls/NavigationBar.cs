@@ -112,9 +112,10 @@ namespace WelraTec.Wpf.Controls
         /// <param name="item"></param>
         void RemoveNavigationItem(NavigationItem item)
         {
-            // The match is by window, on the last occurrence; that item and everything after it
-            // are dropped. With pages A, B, C, D, removing C leaves A, B.
-            var lastItem = m_NavigationItems.LastOrDefault(p => p.Window == item.Window);
+            // An item already in the list is matched itself; otherwise the match is by window, on
+            // the last occurrence; that item and everything after it are dropped. With pages
+            // A, B, C, D, removing C leaves A, B.
+            var lastItem = m_NavigationItems.Contains(item) ? item : m_NavigationItems.LastOrDefault(p => p.Window == item.Window);
             if (lastItem != null)
             {
                 int itemIndex = m_NavigationItems.IndexOf(lastItem);
