@@ -28,7 +28,7 @@ namespace WelraTec.Wpf
                 return value;
             // Only converts when the binding target is some EnumItem<T>; any other target gets the
             // raw value back.
-            if (targetType.GetGenericTypeDefinition().FullName != typeof(SystemExtensions.EnumItem<>).FullName)
+            if (!targetType.IsGenericType || targetType.GetGenericTypeDefinition().FullName != typeof(SystemExtensions.EnumItem<>).FullName)
             {
                 return value;
             }
@@ -68,8 +68,8 @@ namespace WelraTec.Wpf
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            var valType = value.GetType();
-            if (!valType.IsGenericType)
+            var valType = value?.GetType();
+            if (valType == null || !valType.IsGenericType)
             {
                 return value;
             }
