@@ -157,7 +157,10 @@ namespace WelraTec.Wpf.Utils
                     BitmapEncoder enc = new BmpBitmapEncoder();
                     enc.Frames.Add(BitmapFrame.Create(bi));
                     enc.Save(outStream);
-                    image = new Bitmap(outStream);
+                    using (Bitmap streamImage = new Bitmap(outStream))
+                    {
+                        image = new Bitmap(streamImage);
+                    }
                 }
                 catch (Exception)
                 {
