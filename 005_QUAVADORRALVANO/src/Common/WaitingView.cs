@@ -23,22 +23,32 @@ namespace QUAVADOR.RALVANO.Common
 		{
 			// The window gets its own STA thread and dispatcher loop, so it keeps redrawing while
 			// Revit's thread is busy.
+			var created = new System.Threading.ManualResetEventSlim(false);
 			TaskUtil.StartSTATask(() =>
 			{
-				if (!IsWinValid())
+				try
 				{
-					m_Win = new WinIndeterminationWaiting();
-					var helper = new WindowInteropHelper(m_Win);
-					// Owned by the Revit window so it stays in front of it.
-					helper.Owner = WindowHelper.HWndRevit.Handle;
-					WindowHelper.SetWindowForeground(helper.EnsureHandle());
-					// Ends Dispatcher.Run below so the thread can finish once the window closes.
-					m_Win.Closed += (d, k) => { Dispatcher.ExitAllFrames(); };
+					if (!IsWinValid())
+					{
+						m_Win = new WinIndeterminationWaiting();
+						var helper = new WindowInteropHelper(m_Win);
+						// Owned by the Revit window so it stays in front of it.
+						helper.Owner = WindowHelper.HWndRevit.Handle;
+						WindowHelper.SetWindowForeground(helper.EnsureHandle());
+						// Ends Dispatcher.Run below so the thread can finish once the window closes.
+						m_Win.Closed += (d, k) => { Dispatcher.ExitAllFrames(); };
+					}
+				}
+				finally
+				{
+					created.Set();
 				}
 				SetMessage("正在执行，请稍等...");
 				m_Win.Show();
 				Dispatcher.Run();
 			});
+			// Returns only once the window exists, so Close and Update can use it.
+			created.Wait();
 		}
 
 		public void Update(object args)
