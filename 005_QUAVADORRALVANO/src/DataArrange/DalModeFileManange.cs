@@ -433,9 +433,8 @@ namespace QUAVADOR.RALVANO.DataArrange
                     win.ShowDialog();
                 }
                 Traceloger.Log("执行删除数据操作");
-                // The result of Upload is ignored, so a failed upload that throws nothing still
-                // gives true.
-                differentContext.Upload();
+                // The result of Upload is returned, so a failed upload gives false.
+                result = differentContext.Upload();
             }
             catch (Exception ex)
             {
