@@ -92,7 +92,7 @@ namespace QUAVADOR.RALVANO.DataArrange
                 result = UpLoadFileRequest.DownLoadFileAsync(file, 1, 1);
                 msg = result == true ? "模型文件更新成功" : "模型文件更新失败";
                 string key = floor.Id;
-                DalVisionOperate.SaveLocalVision(key, DalVisionOperate.GetCloudFileVision(key));
+                if (result == true) DalVisionOperate.SaveLocalVision(key, DalVisionOperate.GetCloudFileVision(key));
                 ProjectLogManager.ClearFile(file.Item1);
                 GplotWatch.RefreshAll(DateTime.Now);
             }
