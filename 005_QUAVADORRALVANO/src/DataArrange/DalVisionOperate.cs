@@ -89,8 +89,8 @@ namespace QUAVADOR.RALVANO.DataArrange
                 cvision.MD5Code = MD5Tools.GetMD5HashFromFile(path);
 
                 result = FloorVisionConvert.Update(cvision);
-                // The local copy is saved even if the cloud update returned false.
-                SaveLocalVision(floorid, cvision);
+                // The local copy is saved only when the cloud update succeeded.
+                if (result) SaveLocalVision(floorid, cvision);
 
             }
             catch (Exception ex)
