@@ -19,7 +19,7 @@ namespace QUAVADOR.RALVANO.Extension
             foreach (WPG.Data.Item item in equipment.CompositeItem.Items)
             {
                 Property property = item as Property;
-                if(property == null) return null;
+                if(property == null) continue;
                 // Items whose Define is not a PropertyDefineItem are passed over rather than
                 // matched.
                 PropertyDefineItem define = property.Define as PropertyDefineItem;
@@ -40,7 +40,7 @@ namespace QUAVADOR.RALVANO.Extension
             foreach (WPG.Data.Item item in equipment.CompositeItem.Items)
             {
                 Property property = item as Property;
-                if (property == null) return value;
+                if (property == null) continue;
                 PropertyDefineItem define = property.Define as PropertyDefineItem;
                 if (define != null && define.CodeName == codeName)
                     return property.Value?.ToString() ?? value;
@@ -59,7 +59,7 @@ namespace QUAVADOR.RALVANO.Extension
             foreach (WPG.Data.Item item in equipment.CompositeItem.Items)
             {
                 Property property = item as Property;
-                if (property == null) return res;
+                if (property == null) continue;
                 if (property.Name == name) return property;
             }
 
