@@ -184,6 +184,18 @@ namespace RALVANO.Tests.Jobs
             Assert.True(File.Exists(m_Fixture.FloorPath));
         }
 
+        [Fact]
+        public void DeletingAFloorsFilesKeepsAFloorWhoseNameHoldsItsName()
+        {
+            using (var dir = new RALVANO.Tests.WelraTec.TempDir())
+            {
+                foreach (var name in new[] { "Fl1.rvt", "Fl1.0001.rvt", "Fl1.rvt.bak", "Fl12.rvt" })
+                    File.WriteAllText(dir.File(name), "");
+                FloorFileOperate.DelAllFiles(dir.File("Fl1.rvt"));
+                Assert.Equal(new[] { "Fl12.rvt" }, Directory.GetFiles(dir.Path).Select(Path.GetFileName));
+            }
+        }
+
         // MFloor.Save of an added floor up to its upload (FloorFileOperate.UploadFile shows a WPF progress window).
         [Fact]
         public void AnAddedFloorIsCreatedOnTopOfTheBuildingWithItsModelFile()

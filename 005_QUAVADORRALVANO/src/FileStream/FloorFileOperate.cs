@@ -150,7 +150,7 @@ namespace QUAVADOR.RALVANO.FileStream
             string fileName = fullPath.GetFileName();
             string directoryName = Directory.GetParent(fullPath).ToString();
             FileInfo[] files = new DirectoryInfo(directoryName).GetFiles()
-                .Where(t => t.Name.Contains(fileName)).ToArray();
+                .Where(t => t.Name == Path.GetFileName(fullPath) || t.Name.StartsWith(Path.GetFileName(fullPath) + ".") || t.Name.Is000File(fileName)).ToArray();
             foreach (FileInfo file in files)
             {
                 file.Delete();
