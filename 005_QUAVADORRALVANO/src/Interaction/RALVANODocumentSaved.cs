@@ -44,8 +44,8 @@ namespace QUAVADOR.RALVANO.Interaction
             {
                 try
                 {
-                    // A failed download is swallowed and treated as an empty old log, so the save
-                    // still goes ahead.
+                    // A failed download is swallowed and the upload is skipped, so the local log
+                    // is kept for the next save.
                     var bbb = ProjectLogManager.DownLoadFile(newFileKey);
                     if (bbb != null)
                     {
@@ -54,6 +54,7 @@ namespace QUAVADOR.RALVANO.Interaction
                 }
                 catch (Exception)
                 {
+                    return;
                 }
             }
 
