@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Threading.Tasks;
 using Autodesk.Revit.DB;
 using QUAVADOR.DotNetUtils.Extend;
 using QUAVADOR.RevitUtils;
@@ -57,18 +56,15 @@ namespace QUAVADOR.RALVANO.Interaction
                     var element = doc.GetElement(eid) as Element;
                     if (element == null) continue;
 
-                    // Renaming runs off the updater callback on a background task. Any failure
-                    // there is discarded without notice.
-                    Task.Factory.StartNew(() =>
+                    // Renaming runs inside the updater callback. Any failure there is discarded
+                    // without notice.
+                    try
                     {
-                        try
-                        {
-                            RevitParameterUpdate.UpdateRALVANOName(element,element.GetParameterString(BuiltInParameter.ROOM_NUMBER));
-                        }
-                        catch (Exception)
-                        {
-                        }
-                    });
+                        RevitParameterUpdate.UpdateRALVANOName(element,element.GetParameterString(BuiltInParameter.ROOM_NUMBER));
+                    }
+                    catch (Exception)
+                    {
+                    }
 
                 }
             });
