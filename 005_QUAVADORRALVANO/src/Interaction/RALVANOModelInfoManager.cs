@@ -96,6 +96,7 @@ namespace QUAVADOR.RALVANO.Interaction
         public static bool SyncPlatformToRevit(List<CalcContext> contexts)
         {
             var dic = new Dictionary<string, bool>();
+            var failed = false;
             var openedDocs = ExternalDataWrapper.Current.App.Documents.ToList<Document>();
             foreach (var context in contexts)
             {
@@ -113,6 +114,7 @@ namespace QUAVADOR.RALVANO.Interaction
                 }
                 catch (Exception)
                 {
+                    failed = true;
                 }
                 finally
                 {
@@ -122,9 +124,8 @@ namespace QUAVADOR.RALVANO.Interaction
                     }
                 }
             }
-            // A floor whose open or sync threw gets no entry in the dictionary, so it does not
-            // make the result false. An empty list gives true.
-            return dic.All(kv => kv.Value);
+            // A floor whose open or sync threw makes the result false. An empty list gives true.
+            return !failed && dic.All(kv => kv.Value);
         }
     }
 }
