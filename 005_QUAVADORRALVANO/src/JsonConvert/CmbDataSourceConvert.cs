@@ -284,11 +284,11 @@ namespace QUAVADOR.RALVANO.JsonConvert
         [CacheAspect]
         public static List<MEquipmentFamily> EquipmentFamilyDic()
         {
-            // Unlike the other dictionaries, there is no success check here, so a response that is
-            // not valid JSON throws from Parse. Each family object is handed over as its raw JSON
-            // text.
+            // As with the other dictionaries, a failed request yields an empty list. Each family
+            // object is handed over as its raw JSON text.
             var list = new List<MEquipmentFamily>();
             string response = CmbDataSourceRequest.EquipmentFamilyDic();
+            if (!response.IsSuccessRequest()) return list;
             JObject json = JObject.Parse(response);
             foreach (JObject c in (JArray)json["Content"])
             {
