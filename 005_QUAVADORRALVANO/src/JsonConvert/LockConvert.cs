@@ -66,9 +66,11 @@ namespace QUAVADOR.RALVANO.JsonConvert
             }
             else
             {
-                // The failure body is parsed as JSON. A reply that is not JSON throws here instead
-                // of returning false.
-                var jObj = JObject.Parse(responseJson);
+                // The failure body is parsed as JSON. A reply that is not JSON returns false here,
+                // and msg keeps whatever IsSuccessRequest set.
+                JObject jObj;
+                try { jObj = JObject.Parse(responseJson); }
+                catch { return false; }
                 var userName = jObj.GetValueEx("name");
                 var userPhone = jObj.GetValueEx("phoneNum");
                 // A failed lock request still counts as success when the existing holder is this
@@ -100,7 +102,9 @@ namespace QUAVADOR.RALVANO.JsonConvert
             else
             {
                 returnValue = false;
-                var jObj = JObject.Parse(responseJson);
+                JObject jObj;
+                try { jObj = JObject.Parse(responseJson); }
+                catch { return false; }
                 var userName = jObj.GetValueEx("name");
                 var userPhone = jObj.GetValueEx("phoneNum");
                 if (userName.IsNotNullEmpty() && userPhone.IsNotNullEmpty())//存在,则已锁定
