@@ -48,7 +48,7 @@ namespace QUAVADOR.RALVANO.JsonConvert
             {
                 JsonSerializer Serializer = new JsonSerializer();
                 Serializer.Converters.Add(new XYZConvert());
-                var data = serializer.Deserialize(reader, typeof(List<XYZ>)) as List<XYZ>;
+                var data = Serializer.Deserialize(reader, typeof(List<XYZ>)) as List<XYZ>;
                 return data;
             }
             catch (Exception e)
