@@ -261,6 +261,10 @@ namespace QUAVADOR.RALVANO.Login
                         BtnCancel_OnClick(null, null);
                         ((TreeNodeItem)tb.DataContext).IsSelected = true;
                     }
+                    else
+                    {
+                        e.Handled = true;
+                    }
                 }
             }
         }
