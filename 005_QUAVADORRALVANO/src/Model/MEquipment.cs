@@ -98,13 +98,13 @@ namespace QUAVADOR.RALVANO.Model
             // Space and floor links are sent before the equipment record is deleted.
             RltEquipInSpace rltEI = new RltEquipInSpace(Id, null)
             {
-                Operator = DotNetUtils.Logger.DocumentChangedOperator.Deleted,
+                Operator = DotNetUtils.Logger.DocumentChangedOperator.Delete,
             };
             rltEI.DelObject();
 
             RltEquipinFloor rltEF = new RltEquipinFloor(Id, null)
             {
-                Operator = DotNetUtils.Logger.DocumentChangedOperator.Deleted,
+                Operator = DotNetUtils.Logger.DocumentChangedOperator.Delete,
             };
             rltEF.AddorUpdateObject();
             return JsonConvert.EquipmentConvert.DelEquipment(Id);
