@@ -489,6 +489,7 @@ namespace QUAVADOR.RALVANO.RequestData
                         var msg = string.Format("楼层 {0} MD5校验失败,本地与服务器不一致！", floorName);
                         MailLog.Log("上传MD5异常", msg);
                         MessageShowBase.Infomation(msg);
+                        isSucess = false;
                     }
                 }
                 Console.WriteLine("Put object:{0} succeeded", key);
