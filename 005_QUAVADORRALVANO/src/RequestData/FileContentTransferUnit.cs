@@ -191,7 +191,7 @@ namespace QUAVADOR.RALVANO.RequestData
                             {
                                 if (win != null && win.Count == win.Cur)
                                 {
-                                    UpLoadFileRequest.CloseDownloadWin(true, false);
+                                    UpLoadFileRequest.CloseUploadWindow(true, false);
                                 }
                             }
                         }
