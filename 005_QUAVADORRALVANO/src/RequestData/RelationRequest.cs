@@ -147,9 +147,8 @@ namespace QUAVADOR.RALVANO.RequestData
                 e.Show();
             }
 
-            // Reached only after an exception, which therefore reports success; callers cannot
-            // tell a crash from a created relation.
-            return true;
+            // Reached only after an exception, which therefore reports failure.
+            return false;
         }
 
         public static bool AddRelation(JObject jObject)
@@ -171,8 +170,8 @@ namespace QUAVADOR.RALVANO.RequestData
                 e.Show();
             }
 
-            // As above, an exception here returns true.
-            return true;
+            // As above, an exception here returns false.
+            return false;
         }
 
         /// <summary>
@@ -207,8 +206,8 @@ namespace QUAVADOR.RALVANO.RequestData
                 e.Show();
             }
 
-            // An exception returns true, the same as in AddRelation.
-            return true;
+            // An exception returns false, the same as in AddRelation.
+            return false;
         }
 
         public static bool DeleteRelation(JObject jObject)
@@ -230,7 +229,7 @@ namespace QUAVADOR.RALVANO.RequestData
                 e.Show();
             }
 
-            return true;
+            return false;
         }
 
 
@@ -330,7 +329,8 @@ namespace QUAVADOR.RALVANO.RequestData
                 if (endpointresponse.IsRequestHasItem())
                 {
                     var jObject = JObject.Parse(endpointresponse);
-                    foreach (JObject jsonValue in jObject["Content"])
+                    foreach (JObject jsonGroup in jObject["Content"])
+                    foreach (JObject jsonValue in jsonGroup["Content"])
                     {
                         var toId = jsonValue.GetValueEx("to_id");
                         // When to_id is the item, the other end is from_id. A self-relation, where
