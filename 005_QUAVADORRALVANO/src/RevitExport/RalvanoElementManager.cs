@@ -29,7 +29,7 @@ namespace QUAVADOR.RALVANO.RevitExport
                     transaction.Start();
 
                     var instance = new RalvanoElementManager();
-                    str = instance.ExportRalvanoEelemntStr(ExternalDataWrapper.Current.Doc);
+                    str = instance.ExportRalvanoEelemntStr(doc);
 
                     transaction.RollBack();
                 }
