@@ -2,6 +2,7 @@ using System;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Structure;
 using Autodesk.Revit.UI;
+using QUAVADOR.DotNetUtils.Others;
 using QUAVADOR.RALVANO.Common;
 using QUAVADOR.RALVANO.Model;
 using QUAVADOR.RevitUtils.Extends;
@@ -47,7 +48,9 @@ namespace QUAVADOR.RALVANO.RevitReference
                     }
                     catch(Exception ex)
                     {
-                        ts.RollBack();
+                        if (ts.GetStatus() == TransactionStatus.Started) ts.RollBack();
+                        fi = null;
+                        MessageShowBase.Show(ex);
                     }
                     // Succeeded is returned even after a rollback; a null return means nothing was
                     // created.
