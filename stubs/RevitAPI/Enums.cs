@@ -58,7 +58,7 @@ namespace Autodesk.Revit.DB
     }
 
     public enum StorageType { None, Integer, Double, String, ElementId }
-    public enum TransactionStatus { Started, Committed, RolledBack }
+    public enum TransactionStatus { Uninitialized, Started, Committed, RolledBack }
     public enum FamilyPlacementType { OneLevelBased }
     // Basic is what a wall type without a kind in the model file is.
     public enum WallKind { Basic, Curtain }

@@ -40,6 +40,11 @@ namespace Autodesk.Revit.DB
             return (m_Status = TransactionStatus.RolledBack).Value;
         }
 
+        public TransactionStatus GetStatus()
+        {
+            return m_Status ?? TransactionStatus.Uninitialized;
+        }
+
         public void Dispose()
         {
             if (m_Status == TransactionStatus.Started) RollBack();

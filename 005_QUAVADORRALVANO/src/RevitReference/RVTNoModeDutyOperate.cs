@@ -94,9 +94,12 @@ namespace QUAVADOR.RALVANO.RevitReference
                     }
                     catch (Exception ex)
                     {
-                        ts.RollBack();
+                        if (ts.GetStatus() == TransactionStatus.Started) ts.RollBack();
+                        fi = null;
+                        MessageShowBase.Show(ex);
+                        return Result.Failed;
                     }
-                    // Succeeded is returned even after a rollback; callers tell failure by the
+                    // Succeeded is returned when nothing threw; callers tell failure by the
                     // null return value.
                     return Result.Succeeded;
                 }
