@@ -22,16 +22,21 @@ namespace QUAVADOR.RALVANO.Test
         /// </summary>
         public string Execute(MFloor floor)
         {
+            Document doc = null;
             try
             {
                 var path = floor.FullPath;
-                Document doc = ExternalDataWrapper.Current.UiApp.Application.OpenDocumentFile(path);
+                doc = ExternalDataWrapper.Current.UiApp.Application.OpenDocumentFile(path);
                 OperateFloor(doc);
                 doc.Save();
             }
             catch (Exception ex)
             {
                 MessageShowBase.Show(ex);
+            }
+            finally
+            {
+                doc.CloseDoc();
             }
             return null;
         }
