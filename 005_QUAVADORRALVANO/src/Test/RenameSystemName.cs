@@ -40,6 +40,7 @@ namespace QUAVADOR.RALVANO.Test
                 var path = floor.FullPath;
                 Document doc = ExternalDataWrapper.Current.UiApp.Application.OpenDocumentFile(path);
                 doc.Save();
+                doc.CloseDoc();
             }
             catch (Exception ex)
             {
