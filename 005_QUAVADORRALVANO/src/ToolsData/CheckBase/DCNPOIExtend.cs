@@ -77,8 +77,8 @@ namespace QUAVADOR.RALVANO.ToolsData.CheckBase
             IFont cellFont = workbook.CreateFont();
             cellFont.Underline = FontUnderlineType.Single;
             cellFont.Color = HSSFColor.Blue.Index;
-            // FontHeight is set directly to 12 here and in the red style.
-            cellFont.FontHeight = 12;
+            // The font size is set to 12 points here and in the red style.
+            cellFont.FontHeightInPoints = 12;
             cellStyle.SetFont(cellFont);
             return cellStyle;
         }
@@ -95,7 +95,7 @@ namespace QUAVADOR.RALVANO.ToolsData.CheckBase
             cellStyle.BorderTop = BorderStyle.Thin;
             IFont cellFont = workbook.CreateFont();
             cellFont.Color = HSSFColor.Red.Index;
-            cellFont.FontHeight = 12;
+            cellFont.FontHeightInPoints = 12;
             cellStyle.SetFont(cellFont);
             return cellStyle;
         }
