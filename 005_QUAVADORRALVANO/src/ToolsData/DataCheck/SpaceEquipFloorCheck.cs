@@ -79,6 +79,12 @@ namespace QUAVADOR.RALVANO.ToolsData.DataCheck
             }
             catch (Exception ex)
             {
+                results.Add(new SpaceEquipFloorCheckResult
+                {
+                    SpaceFloorName = mFloor.ToString(),
+                    IsRight = false,
+                    RMessage = "检查过程出错：" + ex.Message
+                });
             }
             return results;
         }
@@ -149,6 +155,13 @@ namespace QUAVADOR.RALVANO.ToolsData.DataCheck
             {
                 // Returns whatever was collected before the error, so a space type can be partly
                 // reported.
+                results.Add(new SpaceEquipFloorCheckResult
+                {
+                    SpaceType = businessSpaceType.Name,
+                    SpaceFloorName = mFloor.ToString(),
+                    IsRight = false,
+                    RMessage = "检查过程出错：" + ex.Message
+                });
                 return results;
             }
 
