@@ -78,7 +78,7 @@ namespace QUAVADOR.RALVANO.ToolsData.ModeCheck
             Func<Func<ModeCheckResultBase, bool>, double> calcResult = condition =>
               {
                   var rate = 1d;
-                  var tmp = Results.Where(condition);
+                  var tmp = Results.Where(t => t.RBase == signResult).Where(condition);
                   var count = tmp.Count();
                   if (count > 0)
                   {
@@ -88,8 +88,8 @@ namespace QUAVADOR.RALVANO.ToolsData.ModeCheck
                   }
                   return rate;
               };
-            // Results accumulate over all floors, so this rate is filtered by floor, while the
-            // group rates below are computed over every floor checked so far.
+            // Results accumulate over all floors, so this rate and the group rates below are
+            // filtered by floor.
             var rate = calcResult(t => t.RBase==signResult);
             signResult.RCPassRate = rate;
             signResult.ColumnWallPassRate = calcResult(t => new DCElementType[] { DCElementType.Wall,DCElementType.Column}.Contains(((ElementRangeCheckResult)t).RType));
