@@ -130,9 +130,10 @@ namespace QUAVADOR.RALVANO.ToolsData
             }
             catch (Exception e)
             {
-                // Errors here are only written to the console and are not shown to the user. If
-                // the delete succeeds and the add fails, the devices are left without links.
+                // Errors here are written to the console and passed on to the caller, which shows
+                // them. If the delete succeeds and the add fails, the devices are left without links.
                 Console.WriteLine(e);
+                throw;
             }
             finally
             {
