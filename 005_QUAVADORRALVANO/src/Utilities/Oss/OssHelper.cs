@@ -90,16 +90,21 @@ namespace QUAVADOR.RALVANO.Utilities.Oss
             try
             {
                 var req = new ListObjectsRequest(bucketName) { Prefix = prefix };
-                var res = client.ListObjects(req);
-                foreach (var item in res.ObjectSummaries)
+                ObjectListing res;
+                do
                 {
-                    Debug.WriteLine(item.Key);
-                    var m = r.Match(item.Key);
-                    if (m.Success)
+                    res = client.ListObjects(req);
+                    foreach (var item in res.ObjectSummaries)
                     {
-                        ret.Add(new ServerFileInfo() { FileName = m.Groups[1].Value ,FileKey=item.Key});
+                        Debug.WriteLine(item.Key);
+                        var m = r.Match(item.Key);
+                        if (m.Success)
+                        {
+                            ret.Add(new ServerFileInfo() { FileName = m.Groups[1].Value ,FileKey=item.Key});
+                        }
                     }
-                }
+                    req.Marker = res.NextMarker;
+                } while (res.IsTruncated);
             }
             catch (OssException ex)
             {
@@ -179,7 +184,7 @@ namespace QUAVADOR.RALVANO.Utilities.Oss
                 Debug.WriteLine("Failed with error info: {0}", ex.Message);
             }
         }
-        public static void PutObject(string filePath)
+        public static bool PutObject(string filePath)
         {
 
             // Strips "-new" from the local name, so "SpaceDatas-20180730143438-new.json" is
@@ -196,15 +201,18 @@ namespace QUAVADOR.RALVANO.Utilities.Oss
                     client.PutObject(putObjectRequest);
                 }
                 Console.WriteLine("Put object:{0} succeeded", key);
+                return true;
             }
             catch (OssException ex)
             {
                 Console.WriteLine("Failed with error code: {0}; Error info: {1}. \\nRequestID:{2}\\tHostID:{3}",
                     ex.ErrorCode, ex.Message, ex.RequestId, ex.HostId);
+                return false;
             }
             catch (Exception ex)
             {
                 Console.WriteLine("Failed with error info: {0}", ex.Message);
+                return false;
             }
         }
 
@@ -219,12 +227,13 @@ namespace QUAVADOR.RALVANO.Utilities.Oss
             var files = Directory.GetFiles(dirPath);
             foreach (var file in files)
             {
-                // A null filter uploads nothing; the callback runs after each upload attempt, even
-                // a failed one, since PutObject does not rethrow.
+                // A null filter uploads nothing; the callback runs only after a successful upload.
                 if (filter?.Invoke(file) ?? false)
                 {
-                    PutObject(file);
-                    callback?.Invoke(file);
+                    if (PutObject(file))
+                    {
+                        callback?.Invoke(file);
+                    }
                 }
             }
         }
