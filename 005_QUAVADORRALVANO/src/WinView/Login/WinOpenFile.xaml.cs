@@ -55,11 +55,13 @@ namespace QUAVADOR.RALVANO.WinView.Login
         public ObservableCollection<TreeNodeItem> Items { get; set; }
 
         /// <summary>
-        /// Items is filled before ShowDialog, which is why the setter needs no change notification.
+        /// Items is filled before ShowDialog, and the data context is set again so the tree binding picks it up.
         /// </summary>
         public void ShowWindow()
         {
             Items = new ObservableCollection<TreeNodeItem>(DalModeFileManange.GetMissFileFloors(false));
+            DataContext = null;
+            DataContext = this;
             // With no floors the dialog is never shown; the user may go on to model file
             // management instead.
             if (Items.Count == 0)
