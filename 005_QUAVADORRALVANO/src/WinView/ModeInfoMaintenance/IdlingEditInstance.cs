@@ -33,6 +33,9 @@ namespace QUAVADOR.RALVANO.WinView.ModeInfoMaintenance
                 var elem = ExternalDataWrapper.Current.UiApp.GetSelectedElement();
                 if (elem != null && elem.Id.IntegerValue != curElement)
                 {
+                    // Recorded before the lookup, so an element that matches no equipment or
+                    // whose lookup fails is not looked up again on every Idling call.
+                    curElement = elem.Id.IntegerValue;
                     MRevitEquipBase elem1 = DalCommon.GetEquipmentQueryId(elem);
                     elem1 = elem1.QueryEquipByBIMRelation();
                     if (elem1 != null)
@@ -40,10 +43,6 @@ namespace QUAVADOR.RALVANO.WinView.ModeInfoMaintenance
                         var view = WinModeInfoMaintenance.GetWindow();
                         view.Show(elem1);
                     }
-
-                    // Recorded even when no equipment matched, so an unmatched element is not
-                    // looked up again on every Idling call.
-                    curElement = elem.Id.IntegerValue;
                 }
             }
             catch (Exception ex)
