@@ -50,6 +50,7 @@ namespace QUAVADOR.RALVANO.WinView.ModeInfoMaintenance.ImageMaintenance
             try
             {
                 var imagePath = ServiceImageOperate.SelectFile(ImageType, out string imageName);
+                if (string.IsNullOrEmpty(imagePath)) return;
                 // A video snapshot entry re-uploads the video under the video key derived from its
                 // own key; that upload also makes and uploads a new snapshot.
                 if (CommonTool.IsVideoImage(this))
