@@ -244,7 +244,16 @@ namespace QUAVADOR.RALVANO.WinView.ModeInfoMaintenance
         }
         public void ClearInfos()
         {
-            UpdateInfos(new ManufacturerUpdateItem());
+            MManufacturer current = m_CurrentVender;
+            m_CurrentVender = null;
+            try
+            {
+                UpdateInfos(new ManufacturerUpdateItem());
+            }
+            finally
+            {
+                m_CurrentVender = current;
+            }
         }
         public void GotoMatchInfo(MRevitEquipBase equipment)
         {
