@@ -623,6 +623,8 @@ namespace QUAVADOR.RALVANO.WinView.Space
                 // State is reset before the checks below, so an early return leaves an empty,
                 // disabled canvas with Save off.
                 canvas.Children.Clear();
+                m_polyline = null;
+                m_flag = false;
                 canvas.IsEnabled = false;
                 lbSpaces.ItemsSource = null;
 
@@ -714,6 +716,8 @@ namespace QUAVADOR.RALVANO.WinView.Space
         {
             IsEnabled = false;
             m_isDraw = null;
+            m_polyline = null;
+            m_flag = false;
             var saveDatas = GetPoints();
             bool flagExecuteSuccess = true;
 
