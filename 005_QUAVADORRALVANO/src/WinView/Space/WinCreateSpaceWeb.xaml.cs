@@ -236,7 +236,7 @@ namespace QUAVADOR.RALVANO.WinView.Space
         private void SaveFloor(EditData editData)
         {
             // The window stays disabled until the upload confirm is answered; on the rollback path
-            // it is not enabled again here.
+            // it is enabled again before returning.
             IsEnabled = false;
             var deletedIds = editData.DeletedIds;
 
@@ -267,6 +267,7 @@ namespace QUAVADOR.RALVANO.WinView.Space
                     {
                         flagExecuteSuccess = false;
                         scope.RollBack();
+                        IsEnabled = true;
                         MessageShow.Infomation("保存楼层空间失败");
                         return Result.Succeeded;
                     }
