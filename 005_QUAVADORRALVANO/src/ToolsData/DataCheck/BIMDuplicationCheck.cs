@@ -238,8 +238,8 @@ namespace QUAVADOR.RALVANO.ToolsData.DataCheck
         private List<MissDutyOrModeCheckResult> GetCheckResult(MFloor mFloor)
         {
             List<MissDutyOrModeCheckResult> results = new List<MissDutyOrModeCheckResult>();
-            // Any failure for this floor drops both lists for it without notice; the other floors
-            // are still checked.
+            // A failure for this floor is reported as a failed row for it; the other floors are
+            // still checked.
             try
             {
                 var list = CorrectLossDuty.GetCheckResult(mFloor);
@@ -248,8 +248,14 @@ namespace QUAVADOR.RALVANO.ToolsData.DataCheck
                 results.AddRange(GetCheckResult(list.Item1,true));
                 results.AddRange(GetCheckResult(list.Item2,false));
             }
-            catch (Exception )
+            catch (Exception ex)
             {
+                results.Add(new MissDutyOrModeCheckResult
+                {
+                    FloorName = mFloor.ToString(),
+                    IsRight = false,
+                    RMessage = "检查过程出错：" + ex.Message
+                });
             }
             return results;
         }
