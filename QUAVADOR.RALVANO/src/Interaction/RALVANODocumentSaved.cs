@@ -46,10 +46,10 @@ namespace QUAVADOR.RALVANO.Interaction
                 {
                     // A failed download is swallowed and the upload is skipped, so the local log
                     // is kept for the next save.
-                    var bbb = ProjectLogManager.DownLoadFile(newFileKey);
-                    if (bbb != null)
+                    var oldBytes = ProjectLogManager.DownLoadFile(newFileKey);
+                    if (oldBytes != null)
                     {
-                        old = Encoding.UTF8.GetString(bbb);
+                        old = Encoding.UTF8.GetString(oldBytes);
                     }
                 }
                 catch (Exception)

@@ -41,10 +41,10 @@ namespace QUAVADOR.RALVANO.Login
             // several, the path stays as given.
             if (path.IsNullOrEmpty())
             {
-                var bb = ProjectDirOperate.GetProjectDirs();
+                var projectDirs = ProjectDirOperate.GetProjectDirs();
 
-                if (bb.Count == 1)
-                    path = bb[0];
+                if (projectDirs.Count == 1)
+                    path = projectDirs[0];
             }
 
             this.ProjectPath = path;

@@ -276,8 +276,8 @@ namespace QUAVADOR.RALVANO.ToolsData.ModeCheck
                 header.AddCell(0, $"总检查{Results.Count}条数据，未通过检查的如下", DataCheckNPOIStyle.Title);
                 foreach (ElementRangeCheckResult item in Results)
                 {
-                    var bbb = item.RBase as QuavadorSignCheckResult;
-                    if (bbb == null)
+                    var signResult = item.RBase as QuavadorSignCheckResult;
+                    if (signResult == null)
                         continue;
                     if (item.IsRight)
                     {
@@ -286,9 +286,9 @@ namespace QUAVADOR.RALVANO.ToolsData.ModeCheck
                     rowIndex++;
                     var row = sheet.CreateRow(rowIndex);
                     var style = item.IsRight ? DataCheckNPOIStyle.RightValue : DataCheckNPOIStyle.BadValue;
-                    row.AddCell(0, bbb.RFloorName, style);
-                    row.AddCell(1, bbb.RFileName, style);
-                    row.AddCell(2, bbb.RPath, style);
+                    row.AddCell(0, signResult.RFloorName, style);
+                    row.AddCell(1, signResult.RFileName, style);
+                    row.AddCell(2, signResult.RPath, style);
                     row.AddCell(3, item.FamilyName, style);
                     row.AddCell(4, item.RType.GetDisplay(), style);
                     row.AddCell(5, item.Id, style);
