@@ -88,9 +88,9 @@ namespace QUAVADOR.RALVANO.ToolsData.ModeCheck
                   }
                   return rate;
               };
-            // Results accumulate over all floors, so this rate and the group rates below are
-            // filtered by floor.
-            var rate = calcResult(t => t.RBase==signResult);
+            // Results accumulate over all floors, so calcResult keeps this floor's only; this rate
+            // counts all of them, the group rates below one group each.
+            var rate = calcResult(t => true);
             signResult.RCPassRate = rate;
             signResult.ColumnWallPassRate = calcResult(t => new DCElementType[] { DCElementType.Wall,DCElementType.Column}.Contains(((ElementRangeCheckResult)t).RType));
             signResult.SpacePassRate = calcResult(t => ((ElementRangeCheckResult)t).RType == DCElementType.Space);
