@@ -148,9 +148,10 @@ namespace QUAVADOR.RALVANO.FileStream
         {
             //匹配模式
             string fileName = fullPath.GetFileName();
+            string fullName = Path.GetFileName(fullPath);
             string directoryName = Directory.GetParent(fullPath).ToString();
             FileInfo[] files = new DirectoryInfo(directoryName).GetFiles()
-                .Where(t => t.Name == Path.GetFileName(fullPath) || t.Name.StartsWith(Path.GetFileName(fullPath) + ".") || t.Name.Is000File(fileName)).ToArray();
+                .Where(t => t.Name == fullName || t.Name.StartsWith(fullName + ".") || t.Name.Is000File(fileName)).ToArray();
             foreach (FileInfo file in files)
             {
                 file.Delete();
