@@ -42,11 +42,11 @@ namespace CEFSharpWPF
 
         private void ReloadUrl( string url )
         {
-            // When the browser is not yet initialized the call does nothing, and the browser later
-            // starts at its Address.
+            // When the browser is not yet initialized only its Address is set, and the browser
+            // later starts at it.
+            webBrowser.Address = URL;
             if (webBrowser.IsBrowserInitialized)//检查浏览器是否已经初始化
             {
-                webBrowser.Address = URL;
                 webBrowser.Load( url );
             }
         }

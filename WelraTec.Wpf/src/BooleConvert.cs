@@ -36,9 +36,9 @@ namespace WelraTec.Wpf
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            // The incoming bool is ignored. The parameter's member is returned for both true and
-            // false.
-            return Enum.Parse(targetType, parameter.ToString(), true);
+            // Only a checked button writes its member back; an unchecked one leaves the value to
+            // the button that was checked.
+            return true.Equals(value) ? Enum.Parse(targetType, parameter.ToString(), true) : Binding.DoNothing;
         }
     }
 

@@ -1,9 +1,17 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Windows.Forms;
+using Application = Autodesk.Revit.ApplicationServices.Application;
+using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
+using QUAVADOR.RALVANO;
+using QUAVADOR.RALVANO.Calc;
+using QUAVADOR.RALVANO.Interaction;
+using QUAVADOR.RALVANO.Model;
+using QUAVADOR.RevitUtils.Extends;
 using Newtonsoft.Json.Linq;
 using QUAVADOR.DotNetUtils.Extend;
 using QUAVADOR.Models;
@@ -48,7 +56,13 @@ namespace RALVANO.Tests.Jobs
             DialogAnswerer.Take();
             DialogAnswerer.Answer(answer);
 
-            Run("ExportRalvanoModelCommand");
+            using (var revit = m_Fixture.OpenFloor())
+            {
+                string message = "";
+                Assert.Equal(Result.Succeeded, ((IExternalCommand)new ExportRalvanoModelCommand()).Execute(new ExternalCommandData(revit.UiApp), ref message, new ElementSet()));
+                // The floor the user has open stays open.
+                Assert.True(revit.Document.IsValidObject);
+            }
 
             Assert.Equal(new[] { "是否是整个项目导出" }, DialogAnswerer.Take());
             var map = FloorMap();
@@ -71,6 +85,14 @@ namespace RALVANO.Tests.Jobs
             Assert.Equal(new[] { "32", "35", "36" }, Ids(model["EquipmentList"]));
             // Lengths in millimetres: the second wall runs from (20, 0) to (20, 10) feet.
             Assert.Equal(new[] { 6096.0, 3048.0 }, new[] { (double)model["WallList"][1]["PointList"][1]["X"], (double)model["WallList"][1]["PointList"][1]["Y"] });
+        }
+
+        [Fact]
+        public void BatchExportReportsAFloorWhoseModelFailsToOpen()
+        {
+            ExternalDataWrapper.Current = new ExternalDataWrapper(new UIApplication(new Application()));
+            var missing = new CalcContext(new MFloor { Id = RalvanoFixture.FloorId, RelativePath = "missing" });
+            Assert.False(RALVANOModelInfoUpload.UpdateRalvanoInfo(new List<CalcContext> { missing }));
         }
 
         [Theory]

@@ -29,6 +29,12 @@ namespace RALVANO.Tests.Jobs
             Assert.Contains(RalvanoFixture.FloorId + ":35", bimIds);
             Assert.Contains(RalvanoFixture.FloorId + ":20", bimIds);
             Assert.Equal(5, cloud.Count);
+
+            // A space gone from the model is deleted from the cloud by the next upload.
+            using (new FloorModel(m_Fixture.FloorPath, elements => FloorModel.Element(elements, 20).Remove()))
+                m_Fixture.Upload();
+            Assert.DoesNotContain(RalvanoFixture.FloorId + ":20", DalCommon.GetRALVANODatas(RalvanoFixture.FloorId).Select(o => (string)o["infos"]["BIMID"]));
+            m_Fixture.Upload();
         }
 
         [Fact]

@@ -46,8 +46,10 @@ namespace RALVANO.Tests.WelraTec
         {
             var unique = new BSTree<Node, int, string>();
             unique.Insert(new Node(5));
+            unique.Merge = (oldValue, newValue) => oldValue + "+" + newValue;
             Assert.False(unique.Insert(new Node(5)));
             Assert.Equal(1, unique.Size);
+            Assert.Equal("v5+v5", unique.Find(5).Value);
 
             var repeat = new BSTree<Node, int, string>(true, null);
             foreach (var k in new[] { 5, 3, 8, 5 }) repeat.Insert(new Node(k));

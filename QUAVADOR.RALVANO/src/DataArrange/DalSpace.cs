@@ -149,8 +149,9 @@ namespace QUAVADOR.RALVANO.DataArrange
                         jaAdd.Add(joAdd);
                         break;
                     case QUAVADOR.DotNetUtils.Logger.DocumentChangedOperator.Delete:
-                        // Delete adds nothing, so jaDel stays empty and the BatchDel call below
-                        // never runs.
+                        JObject joDel = new JObject();
+                        joDel.Add("id", item.Id);
+                        jaDel.Add(joDel);
                         break;
                     case QUAVADOR.DotNetUtils.Logger.DocumentChangedOperator.Update:
                         var joUpdate = CommonConvert.GetUpdateInfosJObject(item.Id, item.GetInfosJObject());

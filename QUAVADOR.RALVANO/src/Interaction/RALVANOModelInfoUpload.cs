@@ -74,13 +74,17 @@ namespace QUAVADOR.RALVANO.Interaction
         public static bool UpdateRalvanoInfo(List<CalcContext> contexts)
         {
             var dic = new Dictionary<string, bool>();
+            var failed = false;
+            var openedDocs = ExternalDataWrapper.Current.App.Documents.ToList<Autodesk.Revit.DB.Document>();
             foreach (var context in contexts)
             {
                 if (context == null) continue;
+                var hasOpened = false;
                 try
                 {
                     LoadingOperation.Update();
 
+                    hasOpened = openedDocs.Any(d => d.PathName == context.MFloor.FullPath);
                     context.OpenDocument();
 
                     var doc = context.RevitDoc;
@@ -93,15 +97,19 @@ namespace QUAVADOR.RALVANO.Interaction
                 catch (Exception exp)
                 {
                     Log4Net.Debug(exp.StackTrace + "\r\n" + exp.Message);
+                    failed = true;
                 }
                 finally
                 {
-                    // Every document is closed here, even one the user already had open.
-                    context.CloseDocument();
+                    // Only documents this loop opened are closed; one the user had open stays.
+                    if (!hasOpened)
+                    {
+                        context.CloseDocument();
+                    }
                 }
             }
-            // A floor that threw has no entry, so it does not turn the result false.
-            return dic.All(kv => kv.Value);
+            // A floor whose export or upload threw makes the result false.
+            return !failed && dic.All(kv => kv.Value);
         }
     }
 }

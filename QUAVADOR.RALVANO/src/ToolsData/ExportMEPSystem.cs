@@ -47,10 +47,12 @@ namespace QUAVADOR.RALVANO.ToolsData
         /// <summary>
         /// Opens the floor's model file by path and lists every MEP system in it. A system that is
         /// a MechanicalSystem is labelled as duct; every other MEP system is labelled as pipe.
+        /// A model that was not open before is closed again.
         /// </summary>
         private static ExportItemGroup Operate(MFloor floor)
         {
             var fileName = floor.FullPath;
+            var hasOpened = ExternalDataWrapper.Current.App.Documents.ToList<Document>().Any(d => d.PathName == fileName);
             var doc = ExternalDataWrapper.Current.UiApp.Application.OpenDocumentFile(fileName);
             var r = new ExportItemGroup($"{floor}", DalProjectTree.GetBuildingFloorName(floor.Id));
             var devices = doc.GetElements<MEPSystem>();
@@ -61,6 +63,10 @@ namespace QUAVADOR.RALVANO.ToolsData
                 var systemTypeName = doc.GetElement(element.GetTypeId()).Name;
                 var type = element is MechanicalSystem ? "风管" : "水管";
                 r.Items.Add(new ExportItem() { SystemName = systemName, SystemType = systemTypeName, Type = type });
+            }
+            if (!hasOpened)
+            {
+                doc.CloseDoc();
             }
             return r;
         }

@@ -60,9 +60,9 @@ namespace WelraTec.Data.Tree
 		[System.Diagnostics.DebuggerStepThrough]
 		protected Func<VALUE, VALUE, VALUE> GetUseMerge()
 		{
-			if (!Repeatable || Merge == null)
+			if (Merge == null)
 			{
-				// Without Repeatable or a Merge, a duplicate key simply takes the new value.
+				// Without a Merge, a duplicate key simply takes the new value.
 				return new Func<VALUE , VALUE , VALUE>((oldValue , newValue) => newValue);
 			}
 			else
