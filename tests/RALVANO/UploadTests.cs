@@ -31,11 +31,19 @@ namespace RALVANO.Tests.Jobs
             Assert.Equal(5, cloud.Count);
 
             // A space gone from the model is deleted from the cloud by the next upload.
-            using (new FloorModel(m_Fixture.FloorPath, elements => FloorModel.Element(elements, 20).Remove()))
+            using (new FloorModel(m_Fixture.FloorPath, elements =>
+            {
+                var space = (JObject)FloorModel.Element(elements, 21).DeepClone();
+                space["Id"] = 22;
+                elements.Add(space);
+            }))
                 m_Fixture.Upload();
-            Assert.DoesNotContain(RalvanoFixture.FloorId + ":20", DalCommon.GetRALVANODatas(RalvanoFixture.FloorId).Select(o => (string)o["infos"]["BIMID"]));
+            Assert.Contains(RalvanoFixture.FloorId + ":22", BimIds());
             m_Fixture.Upload();
+            Assert.DoesNotContain(RalvanoFixture.FloorId + ":22", BimIds());
         }
+
+        static string[] BimIds() => DalCommon.GetRALVANODatas(RalvanoFixture.FloorId).Select(o => (string)o["infos"]["BIMID"]).ToArray();
 
         [Fact]
         public void EquipInFloorCheckRelatesEveryDutyToItsFloor()

@@ -152,16 +152,17 @@ namespace RALVANO.Tests.WelraTec
         }
 
         [Fact]
-        public void PathParseMergesAdjacentPrefixes()
+        public void PathParseMergesEqualPrefixes()
         {
             var list = new List<Tuple<string, object>>
             {
                 Tuple.Create("A1.B1", (object)"a 1"), Tuple.Create("A1.B2", (object)"a 2"), Tuple.Create("A1.B2", (object)"a 3"),
-                Tuple.Create("A1.B3", (object)"a 4"), Tuple.Create("A2.B1", (object)"a 5"), Tuple.Create("A1.B3", (object)null),
+                Tuple.Create("A1.B3", (object)"a 4"), Tuple.Create("A2.B1", (object)"a 5"), Tuple.Create("A1.B4", (object)"a 6"),
             };
             var nodes = StringPathParse.Parse(list);
-            Assert.Equal("A1,A2,A1", Names<TNode<object>>(nodes));
-            Assert.Equal("B1,B2,B3", Names(nodes[0].Nodes));
+            Assert.Equal("A1,A2", Names<TNode<object>>(nodes));
+            Assert.Equal("B1,B2,B3,B4", Names(nodes[0].Nodes));
+            Assert.Equal("a 6", nodes[0].Nodes[3].Tag);
             Assert.Equal("a 1", nodes[0].Nodes[0].Tag);
             Assert.Equal("a 4", nodes[0].Nodes[2].Tag);
             Assert.Same(nodes[0], nodes[0].Nodes[1].Parent);

@@ -65,10 +65,10 @@ namespace QUAVADOR.RALVANO.JsonConvert
             try
             {
                 // Delete runs before add, and add only follows a successful delete. A failed add
-                // leaves the relation removed.
+                // puts the old relation back.
                 var collationCode = RelationRequest.DeleteRelation(graphId, fromId: oldfromId, toId: toid, relType: relType);
-                if (collationCode)
-                    RelationRequest.AddRelation(graphId, fromId: newfromId, toId: toid, relType: relType);
+                if (collationCode && !RelationRequest.AddRelation(graphId, fromId: newfromId, toId: toid, relType: relType))
+                    RelationRequest.AddRelation(graphId, fromId: oldfromId, toId: toid, relType: relType);
             }
             catch (Exception e)
             {

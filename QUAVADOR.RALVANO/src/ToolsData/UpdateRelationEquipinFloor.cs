@@ -52,9 +52,9 @@ namespace QUAVADOR.RALVANO.ToolsData
         /// <param name="floor"></param>
         private static void Operate(MFloor floor)
         {
-            CalcContext context = DalCommon.DownLoadFloorDataByBIMFloorInfo(floor);
             try
             {
+                CalcContext context = DalCommon.DownLoadFloorDataByBIMFloorInfo(floor);
                 RebuildCloudData(context);
             }
             catch (Exception e)

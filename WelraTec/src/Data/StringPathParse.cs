@@ -66,6 +66,9 @@ namespace WelraTec.Data
         private static List<TNode> Parse(List<PathParse> items)
         {
             var retNodes = new List<TNode>();
+            // Items with equal Current are brought together, in order of first appearance, so
+            // that "A", "B", "A" give the two nodes A and B.
+            items = items.GroupBy(p => p.Current).SelectMany(g => g).ToList();
             var idx = 0;
             while (idx < items.Count)
             {
@@ -84,9 +87,8 @@ namespace WelraTec.Data
             
                 var recordItems = new List<PathParse>();
                 var nextIdex = idx + 1;
-                // Only a run of adjacent items with equal Current share a node, so Current values
-                // "A", "B", "A" give three sibling nodes. Empty items inside the run are passed
-                // over and dropped.
+                // The run of adjacent items with equal Current shares a node. Empty items inside
+                // the run are passed over and dropped.
                 while (nextIdex < items.Count)
                 {
                     var nextPathParse = items[nextIdex];
