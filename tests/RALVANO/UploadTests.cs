@@ -23,12 +23,11 @@ namespace RALVANO.Tests.Jobs
         {
             m_Fixture.Upload();
 
-            var cloud = DalCommon.GetRALVANODatas(RalvanoFixture.FloorId);
-            var bimIds = cloud.Select(o => (string)o["infos"]["BIMID"]).ToList();
+            var bimIds = BimIds();
             Assert.Contains(RalvanoFixture.FloorId + ":32", bimIds);
             Assert.Contains(RalvanoFixture.FloorId + ":35", bimIds);
             Assert.Contains(RalvanoFixture.FloorId + ":20", bimIds);
-            Assert.Equal(5, cloud.Count);
+            Assert.Equal(5, bimIds.Length);
 
             // A space gone from the model is deleted from the cloud by the next upload.
             using (new FloorModel(m_Fixture.FloorPath, elements =>

@@ -87,8 +87,7 @@ namespace WelraTec.Data
             
                 var recordItems = new List<PathParse>();
                 var nextIdex = idx + 1;
-                // The run of adjacent items with equal Current shares a node. Empty items inside
-                // the run are passed over and dropped.
+                // The run of items with equal Current shares a node.
                 while (nextIdex < items.Count)
                 {
                     var nextPathParse = items[nextIdex];
